@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses only the menu behaviour inherited from MainMenuHandlers.
+/// </summary>
+public class AboutScript : MainMenuHandlers {
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class KitService
+{
+	private static List<List<string>> _kitGroups = new List<List<string>>
+	{
+		new List<string>
+		{
+			"ARG",
+			"CRO",
+			"ENG",
+			"FRA",
+			"GER",
+			"POL",
+			"RUS",
+			"SUI",
+			"PAR"
+		},
+		new List<string>
+		{
+			"BEL",
+			"CZE",
+			"ESP",
+			"IRI",
+			"MKD",
+			"POR",
+			"SRB",
+			"TUR",
+			"CAN",
+			"CHI",
+			"CHN",
+			"EGY",
+			"KOR"
+		},
+		new List<string>
+		{
+			"CMR",
+			"MEX",
+			"NGR",
+			"RSA"
+		},
+		new List<string>
+		{
+			"ITA",
+			"RUS",
+			"JPN",
+			"URU",
+			"USA"
+		},
+		new List<string>
+		{
+			"BRA"
+		},
+		new List<string>
+		{
+			"NED"
+		},
+		new List<string>
+		{
+			"AUS"
+		}
+	};
+
+	public static bool HaveSimilarKits(string home, string away)
+	{
+		// Only the first group containing home is used, so RUS, which is in two groups, matches
+		// only the first group's codes.
+		List<string> list = (from g in KitService._kitGroups
+		where g.Contains(home.ToUpper())
+		select g).FirstOrDefault<List<string>>();
+		// A code in no group never clashes, and a single-member group only matches a mirror match.
+		return list != null && list.Contains(away.ToUpper());
+	}
+
+	public static Texture HomeKit(Country home, Country away)
+	{
+		return KitService.HomeKit(home.countryCode, away.countryCode);
+	}
+
+	public static Texture HomeKit(string home, string away)
+	{
+		return Resources.Load<Texture>(string.Format("Jerseys/{0}", home));
+	}
+
+	public static Texture AwayKit(Country home, Country away)
+	{
+		return KitService.AwayKit(home.countryCode, away.countryCode);
+	}
+
+	public static Texture AwayKit(string home, string away)
+	{
+		// On a clash the away side wears its alternative kit, which needs a Jerseys/code_alt
+		// resource.
+		string text = string.Empty;
+		if (KitService.HaveSimilarKits(home, away))
+		{
+			text = "_alt";
+		}
+		return Resources.Load<Texture>(string.Format("Jerseys/{0}{1}", away, text));
+	}
+}

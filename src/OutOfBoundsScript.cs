@@ -1,0 +1,23 @@
+using UnityEngine;
+public class OutOfBoundsScript : MonoBehaviour
+{
+  void OnTriggerExit(Collider other)
+  {
+
+    if (other.tag == "Ball")
+    {
+      if (PhotonNetwork.connected)
+      {
+        PhotonView ballPhotonView = other.gameObject.GetComponent<PhotonView>();
+        if (ballPhotonView.isMine)
+        {
+        }
+      }
+      else
+      {
+        MatchManager.instance.HandleOutOfBounds(true);
+      }
+
+    }
+  }
+}
