@@ -1,4 +1,3 @@
-using Photon;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using UnityStandardAssets.ImageEffects;
 using UnityEngine.Purchasing;
 using SmartLocalization;
 

@@ -1,5 +1,4 @@
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.Multiplayer;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;

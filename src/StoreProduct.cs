@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using UnityStandardAssets.ImageEffects;
 using UnityEngine.Purchasing;
 using SmartLocalization;
 

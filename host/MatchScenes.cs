@@ -1,0 +1,225 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+
+/// <summary>
+/// The offline matches: what MatchManager, the pause menu, the controllers and the triggers find or
+/// have bound, and the formation prefabs MatchManager instantiates. The pitch runs along z, red
+/// defends the goal at negative z; the main camera looks straight down on it.
+/// </summary>
+static partial class Scenes
+{
+    static List<GameObject> _formations;
+
+    public static void BuildSinglePlayer()
+    {
+        BuildMatch(false);
+    }
+
+    public static void BuildSplitScreen()
+    {
+        BuildMatch(true);
+    }
+
+    public static void RegisterMatchPrefabs()
+    {
+        // Outfield positions of the red players; blue's are the same turned half around.
+        var formations = new[]
+        {
+            new[] { new Vector3(-2f, 0.5f, -5f), new Vector3(2f, 0.5f, -5f), new Vector3(0f, 0.5f, -3f) },
+            new[] { new Vector3(0f, 0.5f, -6f), new Vector3(-3f, 0.5f, -3f), new Vector3(3f, 0.5f, -3f) }
+        };
+        _formations = new List<GameObject>();
+        for (int i = 0; i < formations.Length; i++)
+        {
+            var positions = formations[i];
+            _formations.Add(Engine.Prefab("Formation" + (i + 1), root =>
+            {
+                MatchTeam(root, "red", positions, 1f);
+                MatchTeam(root, "blue", positions, -1f);
+            }));
+        }
+    }
+
+    static void MatchTeam(GameObject root, string colour, Vector3[] positions, float side)
+    {
+        for (int i = 0; i <= positions.Length; i++)
+        {
+            bool keeper = i == positions.Length;
+            var player = Obj(keeper ? "goalkeeper_" + colour : string.Format("{0}_player{1}", colour, i + 1), root);
+            var position = keeper ? new Vector3(0f, 0.5f, -9f) : positions[i];
+            player.transform.position = new Vector3(position.x * side, position.y, position.z * side);
+            player.tag = colour + "_team";
+            player.AddComponent<MeshRenderer>();
+            var body = player.AddComponent<Rigidbody>();
+            if (keeper)
+            {
+                body.isKinematic = true;
+                player.AddComponent<BoxCollider>();
+            }
+            else
+            {
+                body.mass = 10f;
+                body.drag = 10f;
+                player.AddComponent<CapsuleCollider>();
+                player.AddComponent<BoxCollider>().isTrigger = true;
+                player.AddComponent<ConstantForce>();
+                player.AddComponent<PlayerScript>();
+            }
+        }
+    }
+
+    static void BuildMatch(bool splitScreen)
+    {
+        var camera = Obj("Main Camera");
+        camera.tag = "MainCamera";
+        var mainCamera = camera.AddComponent<Camera>();
+        mainCamera.orthographic = true;
+        mainCamera.orthographicSize = 12f;
+        camera.transform.position = new Vector3(0f, 20f, 0f);
+        camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+
+        // Camera presets that Menu.ChangeCamera moves the main camera to.
+        var menu = Obj("Menu").AddComponent<Menu>();
+        menu.gameCamera = mainCamera;
+        menu.Cameras = new List<Camera> { MatchPreset("TopCamera", camera.transform.position, 90f, true), MatchPreset("StandCamera", new Vector3(0f, 14f, -18f), 40f, false) };
+
+        var pitch = Obj("Pitch");
+        pitch.tag = "Pitch";
+        pitch.AddComponent<MeshRenderer>();
+
+        var ball = Obj("Ball");
+        ball.tag = "Ball";
+        ball.transform.position = new Vector3(0f, 0.5f, 0f);
+        ball.AddComponent<MeshRenderer>();
+        ball.AddComponent<Rigidbody>();
+        ball.AddComponent<SphereCollider>();
+        ball.AddComponent<BallScript>();
+
+        MatchTrigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
+        MatchTrigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
+        MatchTrigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
+        MatchTrigger("BlueMissedChanceTrigger", 9.5f).AddComponent<MissedChanceScript>();
+        MatchTrigger("RedMissedChanceTrigger", -9.5f).AddComponent<MissedChanceScript>();
+
+        Obj("AppearanceManager").AddComponent<AppearanceManager>();
+        Obj("HomeAwayJerseyManager").AddComponent<HomeAwayJerseyManager>();
+
+        var controller = Obj("Controller");
+        if (splitScreen)
+        {
+            controller.AddComponent<GameControllerSplitScreen>();
+        }
+        else
+        {
+            controller.AddComponent<GameController>();
+            controller.AddComponent<AIController>();
+        }
+
+        // The coin toss: its canvas (with both teams' flags) and camera are hidden once the coin
+        // has dropped.
+        var coinCanvas = Obj("CoinCanvas");
+        Obj("HomeCountryInGame", coinCanvas).AddComponent<HomeCountryInGame>().Flag = Img("HomeCoinFlag", coinCanvas).gameObject;
+        Obj("AwayCountryInGame", coinCanvas).AddComponent<AwayCountryInGame>().Flag = Img("AwayCoinFlag", coinCanvas).gameObject;
+        var coinCamera = Obj("3D Gui camera");
+        coinCamera.AddComponent<Camera>();
+        coinCamera.transform.position = new Vector3(0f, 50f, -3f);
+        Obj("50Cent", coinCamera).transform.position = new Vector3(0f, 50f, 0f);
+
+        var canvas = Obj("Canvas");
+        var results = Obj("ResultHolder", canvas);
+        var fadeIn = Obj("FadeInHole", canvas).AddComponent<CircleHole>();
+        var fadeOut = Obj("FadeOutHole", canvas).AddComponent<CircleHole>();
+
+        var m = Obj("MatchManager").AddComponent<MatchManager>();
+        m.StartMatchOnAwake = true;
+        m.Ball = ball.transform;
+        m.PlayerFormations = _formations;
+        m.HomeImage = Img("HomeFlag", results);
+        m.HomeName = Text("HomeName", results);
+        m.RedScoreText = Text("RedScore", results);
+        m.BlueScoreText = Text("BlueScore", results);
+        m.AwayName = Text("AwayName", results);
+        m.AwayImage = Img("AwayFlag", results);
+        m.QualityText = Text("GameSpeedText", canvas);
+        m.SceneFadeInHole = fadeIn;
+        m.SceneFadeOutHole = fadeOut;
+        m.RedPlayerHighlight = MatchHighlight("RedPlayerHighlight");
+        m.BluePlayerHighlight = MatchHighlight("BluePlayerHighlight");
+
+        m.GoalScoredPanel = Obj("GoalScoredPanel", canvas);
+        m.GoalScoredImage = Img("GoalScoredImage", m.GoalScoredPanel);
+        m.SponsoredByText = Text("SponsoredByText", m.GoalScoredPanel, "SPONSORED BY");
+        m.TapToContinueText = Text("TapToContinueText", m.GoalScoredPanel, "TAP TO CONTINUE");
+        m.GoalScoredPanel.SetActive(false);
+
+        m.GameOverPanel = Obj("GameOverPanel", canvas);
+        m.GameOverText = Text("GameOverText", m.GameOverPanel);
+        m.GameOverPanelHandler = MatchHandler("GameOverPanelHandler", m.GameOverPanel, "RestartButton", "QuitButton");
+        m.GameOverLeaguePanel = Obj("GameOverLeaguePanel", canvas);
+        m.GameOverLeagueText = Text("GameOverLeagueText", m.GameOverLeaguePanel);
+        m.LeagueMatchFinishedPanelHandler = MatchHandler("LeagueMatchFinishedPanelHandler", m.GameOverLeaguePanel, "ContinueButton");
+
+        // The pause menu: pause, resume, settings (sound toggles), quit with its league/cup question.
+        var background = Obj("PauseMenuBackground", canvas);
+        var pausePanel = Obj("PausePanel", background);
+        var settingsPanel = Obj("PauseSettingsPanel", background);
+        foreach (var key in new[] { "Music", "SoundEffects" })
+        {
+            var toggle = Tgl(key + "Toggle", settingsPanel);
+            toggle.gameObject.AddComponent<SettingsToggle>().Key = key;
+            Text(key + "Label", toggle.gameObject, key.ToUpper());
+        }
+        var sure = Obj("AreYouSurePanel", background);
+        Text("AreYouSureText", sure, "QUIT? THE MATCH COUNTS AS A 0-3 LOSS");
+        var pause = Obj("PauseMenu").AddComponent<PauseMenuScript>();
+        pause.PauseMenuBackground = background;
+        pause.ResultHolder = results;
+        pause.SceneFadeOutHole = fadeOut;
+        pause.PauseMenu = MatchHandler("PauseMenuHandler", pausePanel, "ResumeButton", "SettingsButton", "QuitMatchButton");
+        pause.SettingsPanel = MatchHandler("PauseSettingsHandler", settingsPanel, "CloseSettingsButton");
+        pause.AreYouSurePanel = MatchHandler("AreYouSureHandler", sure, "YesButton", "NoButton");
+    }
+
+    static Camera MatchPreset(string name, Vector3 position, float pitch, bool orthographic)
+    {
+        var camera = Obj(name).AddComponent<Camera>();
+        camera.enabled = false;
+        camera.orthographic = orthographic;
+        camera.orthographicSize = 12f;
+        camera.transform.position = position;
+        camera.transform.rotation = Quaternion.Euler(pitch, 0f, 0f);
+        return camera;
+    }
+
+    static GameObject MatchTrigger(string name, float z)
+    {
+        var trigger = Obj(name);
+        trigger.transform.position = new Vector3(0f, 0.5f, z);
+        trigger.AddComponent<BoxCollider>().isTrigger = true;
+        return trigger;
+    }
+
+    static GameObject MatchHighlight(string name)
+    {
+        var highlight = Obj(name);
+        Img(name + "Timer", highlight);
+        highlight.SetActive(false);
+        return highlight;
+    }
+
+    static MainMenuHandlers MatchHandler(string name, GameObject panel, params string[] buttons)
+    {
+        var handler = Obj(name).AddComponent<MainMenuHandlers>();
+        handler.Panel = panel;
+        handler.Items = new List<GameObject>();
+        foreach (var button in buttons)
+        {
+            var item = Btn(button, panel, button.Replace("Button", "").ToUpper()).gameObject;
+            item.AddComponent<ButtonTextStandardMenuItemAlpha>();
+            handler.Items.Add(item);
+        }
+        return handler;
+    }
+}

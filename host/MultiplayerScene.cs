@@ -1,0 +1,178 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+
+/// <summary>
+/// The online match: the match manager and what it finds or binds, the matchmaker, the networked
+/// ball, the empty controller, waiting panel, ping counter, pause menu, and the team prefabs that
+/// PhotonNetwork.Instantiate asks for.
+/// </summary>
+static partial class Scenes
+{
+    public static void BuildMultiplayer()
+    {
+        var camera = Obj("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.transform.position = new Vector3(0f, 20f, -4f);
+        camera.transform.rotation = Quaternion.Euler(80f, 0f, 0f);
+
+        // The coin toss: its canvas and camera are hidden once the coin has dropped.
+        Obj("CoinCanvas");
+        var coinCamera = Obj("3D Gui camera");
+        coinCamera.AddComponent<Camera>();
+        coinCamera.transform.position = new Vector3(0f, 50f, -3f);
+        Obj("50Cent", coinCamera).transform.position = new Vector3(0f, 50f, 0f);
+
+        MpGoal("BlueGoalTrigger", 10f);
+        MpGoal("RedGoalTrigger", -10f);
+
+        var ball = Obj("Ball");
+        ball.tag = "Ball";
+        ball.transform.position = new Vector3(0f, 0.5f, 0f);
+        ball.AddComponent<Rigidbody>();
+        ball.AddComponent<Collider>();
+        ball.AddComponent<PhotonView>();
+        ball.AddComponent<BallScriptMultiplayer>();
+        ball.AddComponent<BallSyncScript>();
+        ball.SetActive(false);
+
+        Obj("Controller");
+
+        var canvas = Obj("Canvas");
+        var waiting = Obj("WaitingForOpponentPanel", canvas);
+        Text("WaitingText", waiting);
+        Btn("WaitingCancelButton", waiting, "CANCEL");
+
+        var maker = Obj("MultiplayerMatchMaker");
+        maker.AddComponent<PhotonView>();
+        maker.AddComponent<Matchmaker>().WaitingForOpponentPanel = waiting;
+
+        var results = Obj("ResultHolder", canvas);
+        var fade = Obj("FadeHole", canvas).AddComponent<CircleHole>();
+        var m = Obj("MatchManager").AddComponent<MatchManagerMultiplayer>();
+        m.Ball = ball.transform;
+        m.RedScoreText = Text("RedScore", results);
+        m.HomeFlag = Img("HomeFlag", results);
+        m.HomeName = Text("HomeName", results);
+        m.BlueScoreText = Text("BlueScore", results);
+        m.AwayFlag = Img("AwayFlag", results);
+        m.AwayName = Text("AwayName", results);
+        m.QualityText = Text("GameSpeedText", canvas);
+        m.GoalScoredPanel = Obj("GoalScoredPanel", canvas);
+        m.GoalScoredImage = Img("GoalScoredImage", m.GoalScoredPanel);
+        m.GoalScoredPanel.SetActive(false);
+        m.GameOverPanel = Obj("GameOverPanel", canvas);
+        m.GameOverText = Text("GameOverText", m.GameOverPanel);
+        Btn("RestartButton", m.GameOverPanel, "RESTART");
+        Btn("QuitButton", m.GameOverPanel, "QUIT");
+        m.GameOverPanel.SetActive(false);
+        m.RedPlayerHighlight = MpHighlight("RedPlayerHighlight");
+        m.BluePlayerHighlight = MpHighlight("BluePlayerHighlight");
+        m.SceneFadeOutHole = fade;
+
+        var ping = Obj("PingCounter").AddComponent<PingCounter>();
+        ping.PingText = Text("PingText", canvas);
+        ping.PingText.gameObject.SetActive(false);
+
+        MpPause(canvas, results, fade);
+    }
+
+    static void MpPause(GameObject canvas, GameObject results, CircleHole fade)
+    {
+        Btn("PauseButton", canvas, "II");
+        var background = Obj("PauseMenuBackground", canvas);
+        var pausePanel = Obj("PausePanel", background);
+        var settingsPanel = Obj("PauseSettingsPanel", background);
+        foreach (var key in new[] { "Music", "SoundEffects" })
+        {
+            var toggle = Tgl(key + "Toggle", settingsPanel);
+            toggle.gameObject.AddComponent<SettingsToggle>().Key = key;
+            Text(key + "Label", toggle.gameObject, key.ToUpper());
+        }
+        var pause = Obj("PauseMenu").AddComponent<PauseMenuScript>();
+        pause.PauseMenuBackground = background;
+        pause.ResultHolder = results;
+        pause.SceneFadeOutHole = fade;
+        pause.PauseMenu = MpMenu("PauseMenuHandler", pausePanel, "ResumeButton", "SettingsButton", "QuitMatchButton");
+        pause.SettingsPanel = MpMenu("PauseSettingsHandler", settingsPanel, "CloseSettingsButton");
+    }
+
+    static MainMenuHandlers MpMenu(string name, GameObject panel, params string[] buttons)
+    {
+        var handler = Obj(name).AddComponent<MainMenuHandlers>();
+        handler.Panel = panel;
+        handler.Items = new List<GameObject>();
+        foreach (var button in buttons)
+        {
+            var item = Btn(button, panel, button.Replace("Button", "").ToUpper()).gameObject;
+            item.AddComponent<ButtonTextStandardMenuItemAlpha>();
+            handler.Items.Add(item);
+        }
+        return handler;
+    }
+
+    static void MpGoal(string name, float z)
+    {
+        var goal = Obj(name);
+        goal.transform.position = new Vector3(0f, 0.5f, z);
+        goal.AddComponent<BoxCollider>().isTrigger = true;
+        goal.AddComponent<GoalTriggerScript>();
+    }
+
+    static GameObject MpHighlight(string name)
+    {
+        var highlight = Obj(name);
+        Img(name + "Ring", highlight);
+        highlight.SetActive(false);
+        return highlight;
+    }
+
+    public static void RegisterMultiplayerPrefabs()
+    {
+        PhotonNetwork.Reset();
+        _shownToOpponent = 0;
+        // Outfield positions of the three red formations (red defends the goal at negative z);
+        // blue's are the same turned half around.
+        var formations = new[]
+        {
+            new[] { new Vector3(-2f, 0.5f, -5f), new Vector3(2f, 0.5f, -5f), new Vector3(0f, 0.5f, 2f) },
+            new[] { new Vector3(0f, 0.5f, -5f), new Vector3(-3f, 0.5f, 1f), new Vector3(3f, 0.5f, 1f) },
+            new[] { new Vector3(-3f, 0.5f, -4f), new Vector3(3f, 0.5f, -4f), new Vector3(-1.5f, 0.5f, 3f), new Vector3(1.5f, 0.5f, 3f) }
+        };
+        for (int i = 0; i < formations.Length; i++)
+        {
+            var positions = formations[i];
+            Engine.Prefab("RedTeam" + (i + 1), root => MpTeam(root, "red", positions, 1f));
+            Engine.Prefab("BlueTeam" + (i + 1), root => MpTeam(root, "blue", positions, -1f));
+        }
+    }
+
+    static void MpTeam(GameObject root, string colour, Vector3[] positions, float side)
+    {
+        root.AddComponent<PhotonView>();
+        for (int i = 0; i <= positions.Length; i++)
+        {
+            bool keeper = i == positions.Length;
+            var player = Obj(keeper ? "goalkeeper_" + colour : string.Format("{0}_player{1}", colour, i + 1), root);
+            var position = keeper ? new Vector3(0f, 0.5f, -9f) : positions[i];
+            player.transform.position = new Vector3(position.x * side, position.y, position.z * side);
+            player.tag = colour + "_team";
+            player.AddComponent<Renderer>();
+            player.AddComponent<Rigidbody>();
+            player.AddComponent<PhotonView>();
+            if (keeper)
+            {
+                player.AddComponent<BoxCollider>();
+                player.AddComponent<GoalkeeperScriptMultiplayer>();
+            }
+            else
+            {
+                player.AddComponent<CapsuleCollider>();
+                player.AddComponent<ConstantForce>();
+                player.AddComponent<PlayerScriptMultiplayer>();
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public class MatchResult
+{
+    public int HomeScore { get; set; }
+    public int AwayScore { get; set; }
+}

@@ -1,0 +1,7 @@
+public enum ProductCategory
+{
+    Ball,
+    BallPack,
+    Pitch,
+    PitchPack
+}
