@@ -25,6 +25,13 @@ public class GameHost
         {
             Application.persistentDataPath = dataDir;
         }
+        // A new host is a new launch of the app: the game's static store connection starts afresh.
+        foreach (string field in new[] { "Purchaser.m_StoreController", "Purchaser.m_StoreExtensionProvider", "CloudSavedGameManager.declinedToCreateASavedGame" })
+        {
+            string[] parts = field.Split('.');
+            FieldInfo f = typeof(GM).Assembly.GetType(parts[0]).GetField(parts[1], BindingFlags.Static | BindingFlags.NonPublic);
+            f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+        }
         Engine.RegisterScene("Logo", Scenes.BuildLogo);
         Engine.RegisterScene("Menu", Scenes.BuildMenu);
         Engine.RegisterScene("SinglePlayerScene", Scenes.BuildSinglePlayer);
@@ -66,7 +73,9 @@ public class GameHost
             {
                 e = e.InnerException;
             }
-            return "error: " + e.Message.Replace("\n", " ");
+            string at = (e.StackTrace ?? "").Split('\n')[0].Trim();
+            at = at.StartsWith("at ") ? " (" + at.Split(" in ")[0] + ")" : "";
+            return "error: " + e.Message.Replace("\n", " ") + (e is NullReferenceException ? at : "");
         }
     }
 
@@ -342,6 +351,11 @@ public class GameHost
         foreach (Component c in go.GetComponents<Component>())
         {
             var values = new List<string>();
+            if (c is Transform tr)
+            {
+                lines.Add("  Transform: position=" + tr.position + ", eulerAngles=" + tr.eulerAngles + ", localScale=" + tr.localScale);
+                continue;
+            }
             if (c is Behaviour b)
             {
                 values.Add("enabled=" + b.enabled);

@@ -161,16 +161,22 @@ static partial class Scenes
         m.GameOverLeagueText = Text("GameOverLeagueText", m.GameOverLeaguePanel);
         m.LeagueMatchFinishedPanelHandler = MatchHandler("LeagueMatchFinishedPanelHandler", m.GameOverLeaguePanel, "ContinueButton");
 
-        // The pause menu: pause, resume, settings (sound toggles), quit with its league/cup question.
+        // The pause menu: pause, resume, settings (sound toggles, game speed), quit with its league/cup question.
         var background = Obj("PauseMenuBackground", canvas);
         var pausePanel = Obj("PausePanel", background);
         var settingsPanel = Obj("PauseSettingsPanel", background);
         foreach (var key in new[] { "Music", "SoundEffects" })
         {
             var toggle = Tgl(key + "Toggle", settingsPanel);
-            toggle.gameObject.AddComponent<SettingsToggle>().Key = key;
+            var setting = toggle.gameObject.AddComponent<SettingsToggle>();
+            setting.Key = key;
+            toggle.onValueChanged.AddListener(on => setting.OnValueChanged());
             Text(key + "Label", toggle.gameObject, key.ToUpper());
         }
+        // The speed chosen here is the one ResumeMatch applies.
+        var speeds = Obj("GameSpeedSelector", settingsPanel).AddComponent<GameSpeedSelector>();
+        speeds.AvailableSpeeds = new List<int> { 1, 2, 3, 4, 5 };
+        speeds.Label = Text("GameSpeedLabel", speeds.gameObject);
         var sure = Obj("AreYouSurePanel", background);
         Text("AreYouSureText", sure, "QUIT? THE MATCH COUNTS AS A 0-3 LOSS");
         var pause = Obj("PauseMenu").AddComponent<PauseMenuScript>();

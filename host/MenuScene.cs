@@ -72,6 +72,8 @@ static partial class Scenes
 
         var messages = Box<MessageBox>("MessageBox", "Message", canvas);
         var tutorials = Box<TutorialBox>("TutorialBox", "Tutorial", canvas);
+        messages.AnimationDuration = 1;
+        tutorials.AnimationDuration = 1;
         var hole = Obj("FadeHole", canvas).AddComponent<CircleHole>();
 
         var handler = Obj("MainMenuEventHandler").AddComponent<MainMenuEventHandler>();
@@ -173,10 +175,10 @@ static partial class Scenes
             var product = item.AddComponent<ProductItem>();
             product.Title = Text("ItemTitle", item);
             product.Preview = Img("ItemPreview", item);
-            var buy = Btn("BuyButton", item, "");
+            var buy = Btn("BuyButton", item, "BUY");
             product.BuyButton = buy.gameObject;
             product.BuyButtonText = buy.GetComponent<Text>();
-            var coins = Btn("CoinsButton", item, "");
+            var coins = Btn("CoinsButton", item, "COINS");
             product.CoinsButton = coins.gameObject;
             product.CoinsButtonText = coins.GetComponent<Text>();
         });

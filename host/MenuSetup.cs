@@ -15,8 +15,8 @@ static partial class Scenes
         // Panels are built before their handlers, so their own Start runs before the handler's
         // Start hides them.
         var p = Obj("SinglePlayerHubPanel", canvas);
-        handler.SinglePlayerHubHandler = Handler<MainMenuHandlers>("SinglePlayerHub", canvas, p,
-            Item("KickOffButton", p, "KICK OFF"), Item("LeagueButton", p, "LEAGUE"), Item("CupButton", p, "CUP"), Item("SinglePlayerBack", p, "BACK")).gameObject;
+        handler.SinglePlayerHubHandler = Handle<MainMenuHandlers>("SinglePlayerHub", canvas, p,
+            MenuBtn("KickOffButton", p, "KICK OFF"), MenuBtn("LeagueButton", p, "LEAGUE"), MenuBtn("CupButton", p, "CUP"), MenuBtn("SinglePlayerBack", p, "BACK")).gameObject;
 
         p = Obj("KickOffPanel", canvas);
         Teams(p);
@@ -24,18 +24,18 @@ static partial class Scenes
         difficulty.Label = Tx("DifficultyLabel", difficulty.gameObject);
         var goals = Obj("Goals", p).AddComponent<GoalScoreSelector>();
         goals.Label = Tx("GoalsLabel", goals.gameObject);
-        handler.KickOffHandler = Handler<MainMenuHandlers>("KickOff", canvas, p,
-            Item("HomeTeamButton", p, "HOME"), Item("AwayTeamButton", p, "AWAY"), Item("AppearanceButton", p, "PITCH & BALL"),
-            Item("KickOffStart", p, "PLAY"), Item("KickOffBack", p, "BACK")).gameObject;
+        handler.KickOffHandler = Handle<MainMenuHandlers>("KickOff", canvas, p,
+            MenuBtn("HomeTeamButton", p, "HOME"), MenuBtn("AwayTeamButton", p, "AWAY"), MenuBtn("AppearanceButton", p, "PITCH & BALL"),
+            MenuBtn("KickOffStart", p, "PLAY"), MenuBtn("KickOffBack", p, "BACK")).gameObject;
 
         p = Obj("CountryPanel", canvas);
         var country = p.AddComponent<CountrySelector>();
         country.Flag = Im("CountryFlag", p);
         country.Label = Tx("CountryName", p);
         country.RegionLabel = Tx("CountryRegion", p);
-        handler.CountryHandler = Handler<MainMenuHandlers>("CountrySelect", canvas, p,
-            Item("PreviousRegionButton", p, "<<"), Item("NextRegionButton", p, ">>"), Item("PreviousCountryButton", p, "<"),
-            Item("NextCountryButton", p, ">"), Item("CountryDone", p, "DONE")).gameObject;
+        handler.CountryHandler = Handle<MainMenuHandlers>("CountrySelect", canvas, p,
+            MenuBtn("PreviousRegionButton", p, "<<"), MenuBtn("NextRegionButton", p, ">>"), MenuBtn("PreviousCountryButton", p, "<"),
+            MenuBtn("NextCountryButton", p, ">"), MenuBtn("CountryDone", p, "DONE")).gameObject;
 
         p = Obj("AppearancePanel", canvas);
         var look = p.AddComponent<AppearanceSelector>();
@@ -49,25 +49,25 @@ static partial class Scenes
         look.BallLockedPanel = Obj("BallLocked", p);
         Tx("BallLockedText", look.BallLockedPanel, "LOCKED");
         Btn("BallStoreButton", look.BallLockedPanel, "STORE");
-        look.SelectButton = Item("AppearanceSelect", p, "SELECT");
-        handler.AppearanceHandler = Handler<MainMenuHandlers>("Appearance", canvas, p,
-            Item("PitchArrows", p, "< PITCH >"), Item("BallArrows", p, "< BALL >"), look.SelectButton).gameObject;
+        look.SelectButton = MenuBtn("AppearanceSelect", p, "SELECT");
+        handler.AppearanceHandler = Handle<MainMenuHandlers>("Appearance", canvas, p,
+            MenuBtn("PitchArrows", p, "< PITCH >"), MenuBtn("BallArrows", p, "< BALL >"), look.SelectButton).gameObject;
 
         BuildLeagueSetup(canvas, handler);
         BuildCupSetup(canvas, handler);
 
         p = Obj("SplitScreenPanel", canvas);
         Teams(p);
-        handler.SplitScreenHandler = Handler<MainMenuHandlers>("SplitScreen", canvas, p,
-            Item("SplitHomeButton", p, "HOME"), Item("SplitAwayButton", p, "AWAY"), Item("SplitAppearanceButton", p, "PITCH & BALL"),
-            Item("SplitScreenStart", p, "PLAY"), Item("SplitScreenBack", p, "BACK")).gameObject;
+        handler.SplitScreenHandler = Handle<MainMenuHandlers>("SplitScreen", canvas, p,
+            MenuBtn("SplitHomeButton", p, "HOME"), MenuBtn("SplitAwayButton", p, "AWAY"), MenuBtn("SplitAppearanceButton", p, "PITCH & BALL"),
+            MenuBtn("SplitScreenStart", p, "PLAY"), MenuBtn("SplitScreenBack", p, "BACK")).gameObject;
 
         p = Obj("MultiplayerCreatePanel", canvas);
         var flag = Im("MultiplayerFlag", p);
         var name = Tx("MultiplayerName", p);
-        var multi = Handler<MultiplayerCreateScript>("MultiplayerCreate", canvas, p,
-            Item("MultiplayerCountryButton", p, "TEAM"), Item("MultiplayerAppearanceButton", p, "PITCH & BALL"),
-            Item("MultiplayerStart", p, "PLAY"), Item("MultiplayerBack", p, "BACK"));
+        var multi = Handle<MultiplayerCreateScript>("MultiplayerCreate", canvas, p,
+            MenuBtn("MultiplayerCountryButton", p, "TEAM"), MenuBtn("MultiplayerAppearanceButton", p, "PITCH & BALL"),
+            MenuBtn("MultiplayerStart", p, "PLAY"), MenuBtn("MultiplayerBack", p, "BACK"));
         multi.Flag = flag;
         multi.Name = name;
         handler.MultiplayerCreateHandler = multi.gameObject;
@@ -75,9 +75,13 @@ static partial class Scenes
 
     static void BuildLeagueSetup(GameObject canvas, MainMenuEventHandler handler)
     {
+        // The form row is filled (GetComponentInChildren) while the panel is still hidden, so it sits
+        // outside the panel, as an item that fades in and out with the screen.
         var p = Obj("LeagueMainPanel", canvas);
-        var main = Handler<LeagueMainScript>("LeagueMain", canvas, p,
-            Item("LeagueContinue", p, ""), Item("LeagueCreateNew", p, "NEW LEAGUE"), Item("LeagueMainBack", p, "BACK"));
+        var form = Obj("LeagueForm", canvas);
+        form.AddComponent<CheckBoxAlphaScript>();
+        var main = Handle<LeagueMainScript>("LeagueMain", canvas, p,
+            MenuBtn("LeagueContinue", p, ""), MenuBtn("LeagueCreateNew", p, "NEW LEAGUE"), MenuBtn("LeagueMainBack", p, "BACK"), form);
         main.ContinueExistingButton = main.Items[0];
         main.CreateNewButton = main.Items[1];
         main.ContinueLeagueText = main.ContinueExistingButton;
@@ -87,7 +91,6 @@ static partial class Scenes
         main.LeaguePosition = Tx("LeaguePosition", p);
         main.LeagueRecord = Tx("LeagueRecord", p);
         main.LeagueNextOponent = Tx("LeagueNextOpponent", p);
-        var form = Obj("LeagueForm", p);
         main.LeagueForm = new List<GameObject>();
         for (int i = 1; i <= 5; i++)
         {
@@ -105,18 +108,18 @@ static partial class Scenes
         var flag = Im("LeagueCreateFlag", p);
         var name = Tx("LeagueCreateTeam", p);
         var label = Tx("LeagueTeamsLabel", p);
-        var create = Handler<LeagueCreateScript>("LeagueCreate", canvas, p,
-            Item("LeagueTeamsArrows", p, "< TEAMS >"), Item("LeagueCountryButton", p, "TEAM"), Item("LeagueAppearanceButton", p, "PITCH & BALL"),
-            Item("LeagueCreateStart", p, "CREATE"), Item("LeagueCreateBack", p, "BACK"));
+        var create = Handle<LeagueCreateScript>("LeagueCreate", canvas, p,
+            MenuBtn("LeagueTeamsArrows", p, "< TEAMS >"), MenuBtn("LeagueCountryButton", p, "TEAM"), MenuBtn("LeagueAppearanceButton", p, "PITCH & BALL"),
+            MenuBtn("LeagueCreateStart", p, "CREATE"), MenuBtn("LeagueCreateBack", p, "BACK"));
         create.Label = label;
         create.Flag = flag;
         create.Name = name;
         handler.LeagueCreateHandler = create.gameObject;
 
         p = Obj("LeagueCentralPanel", canvas);
-        var central = Handler<LeagueCentralScript>("LeagueCentral", canvas, p,
-            Item("LeaguePlay", p, "PLAY"), Item("LeagueStandingsButton", p, "TABLE"), Item("LeagueFixturesButton", p, "FIXTURES"),
-            Item("LeagueCentralBack", p, "BACK"));
+        var central = Handle<LeagueCentralScript>("LeagueCentral", canvas, p,
+            MenuBtn("LeaguePlay", p, "PLAY"), MenuBtn("LeagueStandingsButton", p, "TABLE"), MenuBtn("LeagueFixturesButton", p, "FIXTURES"),
+            MenuBtn("LeagueCentralBack", p, "BACK"));
         central.NextGameButton = central.Items[0];
         central.HomeFlag = Im("LeagueHomeFlag", p);
         central.HomeName = Tx("LeagueHomeName", p);
@@ -150,7 +153,7 @@ static partial class Scenes
             });
         }
         p = Obj("LeagueStandingsPanel", canvas);
-        var standings = Handler<LeagueStandingsScript>("LeagueStandings", canvas, p, Item("LeagueStandingsBack", p, "BACK"));
+        var standings = Handle<LeagueStandingsScript>("LeagueStandings", canvas, p, MenuBtn("LeagueStandingsBack", p, "BACK"));
         standings.ScrollView = Scroll("StandingsScroll", p);
         standings.ItemTemplate = _standingRow;
         handler.LeagueStandingsHandler = standings.gameObject;
@@ -171,8 +174,8 @@ static partial class Scenes
             });
         }
         p = Obj("LeagueFixturesPanel", canvas);
-        var fixtures = Handler<LeagueFixturesScript>("LeagueFixtures", canvas, p,
-            Item("PreviousRoundButton", p, "<"), Item("NextRoundButton", p, ">"), Item("LeagueFixturesBack", p, "BACK"));
+        var fixtures = Handle<LeagueFixturesScript>("LeagueFixtures", canvas, p,
+            MenuBtn("PreviousRoundButton", p, "<"), MenuBtn("NextRoundButton", p, ">"), MenuBtn("LeagueFixturesBack", p, "BACK"));
         fixtures.RoundText = Tx("RoundText", p);
         fixtures.ScrollView = Scroll("FixturesScroll", p);
         fixtures.ItemTemplate = _fixtureRow;
@@ -182,8 +185,8 @@ static partial class Scenes
     static void BuildCupSetup(GameObject canvas, MainMenuEventHandler handler)
     {
         var p = Obj("CupMainPanel", canvas);
-        var main = Handler<CupMainScript>("CupMain", canvas, p,
-            Item("CupContinue", p, ""), Item("CupCreateNew", p, "NEW CUP"), Item("CupMainBack", p, "BACK"));
+        var main = Handle<CupMainScript>("CupMain", canvas, p,
+            MenuBtn("CupContinue", p, ""), MenuBtn("CupCreateNew", p, "NEW CUP"), MenuBtn("CupMainBack", p, "BACK"));
         main.ContinueExistingButton = main.Items[0];
         main.CreateNewButton = main.Items[1];
         main.ContinueCupText = main.ContinueExistingButton;
@@ -197,17 +200,17 @@ static partial class Scenes
         var flag = Im("CupCreateFlag", p);
         var name = Tx("CupCreateTeam", p);
         var label = Tx("CupTeamsLabel", p);
-        var create = Handler<CupCreateScript>("CupCreate", canvas, p,
-            Item("CupTeamsArrows", p, "< TEAMS >"), Item("CupCountryButton", p, "TEAM"), Item("CupAppearanceButton", p, "PITCH & BALL"),
-            Item("CupCreateStart", p, "CREATE"), Item("CupCreateBack", p, "BACK"));
+        var create = Handle<CupCreateScript>("CupCreate", canvas, p,
+            MenuBtn("CupTeamsArrows", p, "< TEAMS >"), MenuBtn("CupCountryButton", p, "TEAM"), MenuBtn("CupAppearanceButton", p, "PITCH & BALL"),
+            MenuBtn("CupCreateStart", p, "CREATE"), MenuBtn("CupCreateBack", p, "BACK"));
         create.Label = label;
         create.Flag = flag;
         create.Name = name;
         handler.CupCreateHandler = create.gameObject;
 
         p = Obj("CupCentralPanel", canvas);
-        var central = Handler<CupCentralScript>("CupCentral", canvas, p,
-            Item("CupPlay", p, "PLAY"), Item("CupRoundsButton", p, "RESULTS"), Item("CupCentralBack", p, "BACK"));
+        var central = Handle<CupCentralScript>("CupCentral", canvas, p,
+            MenuBtn("CupPlay", p, "PLAY"), MenuBtn("CupRoundsButton", p, "RESULTS"), MenuBtn("CupCentralBack", p, "BACK"));
         central.NextGameButton = central.Items[0];
         central.HomeFlag = Im("CupHomeFlag", p);
         central.HomeName = Tx("CupHomeName", p);
@@ -253,7 +256,7 @@ static partial class Scenes
             });
         }
         p = Obj("CupRoundsPanel", canvas);
-        var rounds = Handler<CupRoundsScript>("CupRounds", canvas, p, Item("CupRoundsBack", p, "BACK"));
+        var rounds = Handle<CupRoundsScript>("CupRounds", canvas, p, MenuBtn("CupRoundsBack", p, "BACK"));
         rounds.ScrollView = Scroll("BracketScroll", p);
         rounds.MatchPrefab = _cupMatch;
         rounds.BracketPrefab = _cupBracket;
@@ -272,24 +275,6 @@ static partial class Scenes
         var away = Obj("AwayTeam", panel).AddComponent<AwayCountry>();
         away.Flag = Im("AwayFlag", away.gameObject);
         away.Text = Tx("AwayName", away.gameObject);
-    }
-
-    static T Handler<T>(string name, GameObject canvas, GameObject panel, params GameObject[] items) where T : MainMenuHandlers
-    {
-        var h = Obj(name, canvas).AddComponent<T>();
-        h.Panel = panel;
-        h.Items = new List<GameObject>(items);
-        return h;
-    }
-
-    /// <summary>
-    /// A menu button whose image and text fade with the screen's show and hide animation.
-    /// </summary>
-    static GameObject Item(string name, GameObject parent, string label)
-    {
-        var b = Btn(name, parent, label).gameObject;
-        b.AddComponent<ButtonTextStandardMenuItemAlpha>();
-        return b;
     }
 
     static GameObject Tx(string name, GameObject parent, string text = "")

@@ -95,18 +95,19 @@ static partial class Scenes
         pause.PauseMenuBackground = background;
         pause.ResultHolder = results;
         pause.SceneFadeOutHole = fade;
-        pause.PauseMenu = MpMenu("PauseMenuHandler", pausePanel, "ResumeButton", "SettingsButton", "QuitMatchButton");
-        pause.SettingsPanel = MpMenu("PauseSettingsHandler", settingsPanel, "CloseSettingsButton");
+        pause.PauseMenu = MpMenu("PauseMenuHandler", pausePanel, "ResumeButton", "RESUME", "SettingsButton", "SETTINGS", "QuitMatchButton", "QUIT");
+        pause.SettingsPanel = MpMenu("PauseSettingsHandler", settingsPanel, "CloseSettingsButton", "CLOSE");
     }
 
+    // A menu of buttons given as name, label pairs.
     static MainMenuHandlers MpMenu(string name, GameObject panel, params string[] buttons)
     {
         var handler = Obj(name).AddComponent<MainMenuHandlers>();
         handler.Panel = panel;
         handler.Items = new List<GameObject>();
-        foreach (var button in buttons)
+        for (int i = 0; i < buttons.Length; i += 2)
         {
-            var item = Btn(button, panel, button.Replace("Button", "").ToUpper()).gameObject;
+            var item = Btn(buttons[i], panel, buttons[i + 1]).gameObject;
             item.AddComponent<ButtonTextStandardMenuItemAlpha>();
             handler.Items.Add(item);
         }
@@ -132,7 +133,6 @@ static partial class Scenes
     public static void RegisterMultiplayerPrefabs()
     {
         PhotonNetwork.Reset();
-        _shownToOpponent = 0;
         // Outfield positions of the three red formations (red defends the goal at negative z);
         // blue's are the same turned half around.
         var formations = new[]

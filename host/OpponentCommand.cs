@@ -7,12 +7,10 @@ using UnityEngine;
 
 /// <summary>
 /// `opponent join|leave|host` and `opponent rpc OBJECT METHOD [ARGS]`: the other player of the
-/// network stand-in. Each answer also lists what was sent to the opponent since the last one.
+/// network stand-in. Each answer also lists (and drops) what was sent to the opponent since the last one.
 /// </summary>
 static partial class Scenes
 {
-    static int _shownToOpponent;
-
     public static string Opponent(string[] args)
     {
         if (args.Length > 0 && args[0] == "opponent")
@@ -41,10 +39,11 @@ static partial class Scenes
         {
             output.AppendLine("usage: opponent join|leave|host, opponent rpc OBJECT METHOD [ARGS]");
         }
-        for (; _shownToOpponent < PhotonNetwork.SentToOthers.Count; _shownToOpponent++)
+        foreach (var sent in PhotonNetwork.SentToOthers)
         {
-            output.AppendLine("sent to opponent: " + PhotonNetwork.SentToOthers[_shownToOpponent]);
+            output.AppendLine("sent to opponent: " + sent);
         }
+        PhotonNetwork.SentToOthers.Clear();
         return output.ToString().TrimEnd();
     }
 

@@ -54,7 +54,7 @@ public class CupRoundsScript : MainMenuHandlers {
         var totalHeight = cup.Rounds[0].Fixtures.Count * MatchHeight + (cup.Rounds[0].Fixtures.Count - 1) * 1;
 
         // Calculate total width - start with all matches and all seperators
-        var totalWidth = (cup.Rounds.Count - 1) * (MatchWidth + BracketWidth) - BracketWidth;
+        var totalWidth = cup.Rounds.Count * (MatchWidth + BracketWidth) - BracketWidth;
         // Rounds are processed in order because each match after round 0 is placed from the
         // positions of two matches in the round before.
         for (var k = 0; k < cup.Rounds.Count; k++) {

@@ -114,6 +114,8 @@ public class LeagueMainScript : MainMenuHandlers
             }
             else
             {
+                ContinueButton.interactable = true;
+                ContinueLeagueText.GetComponent<SmartLocalization.Editor.LocalizedText>().enabled = true;
                 bool isHomeGame = nextFixture.HomeTeamId == league.UserTeamId;
                 Country oponent = GM.instance.Countries.GetCountryWithId(isHomeGame ? nextFixture.AwayTeamId : nextFixture.HomeTeamId);
                 // H or A says whether the user is at home or away in that fixture.

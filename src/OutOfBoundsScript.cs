@@ -11,6 +11,7 @@ public class OutOfBoundsScript : MonoBehaviour
         PhotonView ballPhotonView = other.gameObject.GetComponent<PhotonView>();
         if (ballPhotonView.isMine)
         {
+          ballPhotonView.RPC("OutOfBoundsNotification", PhotonTargets.All);
         }
       }
       else

@@ -69,8 +69,8 @@ public class PlayerScriptMultiplayer : Photon.MonoBehaviour
             if (resetableController == null)
             {
               SetControllerObject();
-              resetableController.ResetRedTouchStartPosition();
             }
+            resetableController.ResetRedTouchStartPosition();
             SetRedPlayerHighlight();
           }
           else if (gameObject.tag == "blue_team")
@@ -81,8 +81,8 @@ public class PlayerScriptMultiplayer : Photon.MonoBehaviour
             if (resetableController == null)
             {
               SetControllerObject();
-              resetableController.ResetBlueTouchStartPosition();
             }
+            resetableController.ResetBlueTouchStartPosition();
             SetBluePlayerHighlight();
           }
         }

@@ -297,7 +297,7 @@ public class ProductItem : MonoBehaviour
 			&& product.AssociatedProducts.Count > 0)
 		{
 			// A pack counts as owned when every item in it is owned, even if the pack itself was
-			// never bought. The coin price text is not written on this path.
+			// never bought.
 			var unlocked = product.AssociatedProducts.All(p => GM.instance.Settings.UnlockedProducts.Contains(p) ||
 			                                                   GM.instance.Settings.PurchasedProducts.Contains(p) ||
 			                                                   GM.instance.Settings.CloudUnlockedProducts.Contains(p));
@@ -306,6 +306,10 @@ public class ProductItem : MonoBehaviour
 			{
 				this.BuyButton.SetActive(false);
 				this.CoinsButton.SetActive(false);
+			}
+			else
+			{
+				CoinsButtonText.text = product.Price.ToString();
 			}
 		}
 		else

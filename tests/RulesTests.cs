@@ -50,12 +50,12 @@ public class RulesTests
         Assert.Equal(new[] { 4, 3, 2, 1 }, standings.Select(s => s.Points));
         Assert.Equal(2, standings[1].GamesPlayed);
 
-        // Level on points and goal difference: more goals scored first. Unplayed fixtures count nothing.
-        league = LeagueOf(new[] { Played(1, 2, 1, 0), Played(3, 4, 4, 3), Played(5, 6, 0, 0) },
+        // Level on points: goal difference, then goals scored. Unplayed fixtures count nothing.
+        league = LeagueOf(new[] { Played(1, 2, 1, 0), Played(3, 4, 4, 3), Played(5, 6, 0, 0), Played(7, 8, 2, 0) },
             new[] { new LeagueFixture { HomeTeamId = 2, AwayTeamId = 1, HomeScore = 9 } });
         standings = league.CalculateStandings();
-        Assert.Equal(new[] { 3, 1, 5, 6, 4, 2 }, standings.Select(s => s.TeamId));
-        Assert.Equal(1, standings[1].GamesPlayed);
+        Assert.Equal(new[] { 7, 3, 1, 5, 6, 4, 2, 8 }, standings.Select(s => s.TeamId));
+        Assert.Equal(1, standings[2].GamesPlayed);
     }
 
     [Fact]

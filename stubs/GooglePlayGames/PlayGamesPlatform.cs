@@ -160,19 +160,19 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
-            Show("Achievements", Store.Achievements.Select(a => a.Key + " " + a.Value + "%"));
+            Show("ShowAchievementsUI", "Achievements", Store.Achievements.Select(a => a.Key + " " + a.Value + "%"));
         }
 
         public void ShowLeaderboardUI()
         {
-            Show("Leaderboards", Store.Scores.Select(s => s.Key + " " + s.Value));
+            Show("ShowLeaderboardUI", "Leaderboards", Store.Scores.Select(s => s.Key + " " + s.Value));
         }
 
-        void Show(string title, IEnumerable<string> lines)
+        void Show(string call, string title, IEnumerable<string> lines)
         {
             if (!_user.authenticated)
             {
-                Debug.Log("Show" + title + "UI: not signed in");
+                Debug.Log(call + ": not signed in");
                 return;
             }
             LastShownUI = title + ":" + string.Concat(lines.Select(l => "\n  " + l));

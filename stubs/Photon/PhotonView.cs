@@ -31,16 +31,23 @@ public class PhotonView : UnityEngine.MonoBehaviour
         ownerId = newOwnerId;
     }
 
-    // The owner writes its observed state ten times a second for the opponent.
+    // Ten times a second the owner writes its observed state for the other side. The opponent's copy
+    // runs no physics here, so what he sends for the views he owns is the state this side has.
     void Update()
     {
         serializeTimer += Time.unscaledDeltaTime;
-        if (serializeTimer < SerializeInterval || !isMine || PhotonNetwork.otherPlayers.Length == 0)
+        if (serializeTimer < SerializeInterval || PhotonNetwork.otherPlayers.Length == 0)
         {
             return;
         }
         serializeTimer = 0;
-        PhotonNetwork.Invoke(gameObject, "OnPhotonSerializeView", new object[] { new PhotonStream(true), new PhotonMessageInfo() }, false);
+        var stream = new PhotonStream(true);
+        PhotonNetwork.Invoke(gameObject, "OnPhotonSerializeView", new object[] { stream, new PhotonMessageInfo() }, false);
+        if (!isMine && stream.Count > 0)
+        {
+            stream.isWriting = false;
+            PhotonNetwork.Invoke(gameObject, "OnPhotonSerializeView", new object[] { stream, new PhotonMessageInfo() }, false);
+        }
     }
 }
 
@@ -75,7 +82,12 @@ public class PhotonStream
         isWriting = write;
     }
 
-    public bool isWriting { get; private set; }
+    public bool isWriting { get; internal set; }
+
+    public int Count
+    {
+        get { return data.Count; }
+    }
 
     public void SendNext(object obj)
     {

@@ -59,7 +59,6 @@ namespace UnityEngine.UI
     public class Button : MonoBehaviour
     {
         public bool interactable = true;
-        public UnityEvent onClick = new UnityEvent();
     }
 
     public class Toggle : MonoBehaviour

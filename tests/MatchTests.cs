@@ -1,0 +1,327 @@
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Globals;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The match scenes (JOBS.md 12-16), played from the menu through the host's commands.
+/// </summary>
+public class MatchTests
+{
+    const string Menu = "call MainMenuEventHandler ";
+
+    static GameHost KickOff(params string[] setup)
+    {
+        var game = TestHost.AtRootMenu();
+        Run(game, Menu + "GoToSinglePlayerHub", "wait 2", Menu + "ShowKickOff", "wait 2");
+        Run(game, setup);
+        Run(game, Menu + "StartKickOff", "wait 3");
+        CoinToss(game);
+        return game;
+    }
+
+    // Iris, the coin spinning and the landed coin shown, then the kick-off.
+    static void CoinToss(GameHost game)
+    {
+        Assert.Contains("CoinCanvas (active)", game.Execute("show CoinCanvas"));
+        Run(game, "wait 9");
+        Assert.Contains("CoinCanvas (inactive)", game.Execute("show CoinCanvas"));
+    }
+
+    static void Run(GameHost game, params string[] lines)
+    {
+        foreach (var line in lines)
+        {
+            Assert.DoesNotContain("error", game.Execute(line));
+        }
+    }
+
+    // The ball stays at a player's feet for over half a second, as the physics reports it.
+    static void Hold(GameHost game, string player)
+    {
+        game.Execute("enter " + player + " Ball");
+        for (int i = 0; i < 32; i++)
+        {
+            Run(game, "stay " + player + " Ball", "wait 0.0167");
+        }
+    }
+
+    // The ball crosses a goal line; the banner is tapped away.
+    static void Goal(GameHost game, string trigger)
+    {
+        Run(game, "enter " + trigger + " Ball", "wait 1");
+        Assert.Contains("TapToContinueText: TAP TO CONTINUE", game.Execute("show"));
+        Run(game, "wait 3");
+        Assert.Contains("GoalScoredPanel (active)", game.Execute("show GoalScoredPanel"));
+        Run(game, "tap", "wait 2");
+        Assert.Contains("GoalScoredPanel (inactive)", game.Execute("show GoalScoredPanel"));
+    }
+
+    static Vector3 Field(GameHost game, string name, string field = "position")
+    {
+        var m = Regex.Match(game.Execute("show \"" + name + "\""), field + @"=\(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
+        Assert.True(m.Success, name + " has no " + field);
+        var v = Enumerable.Range(1, 3).Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
+        return new Vector3(v[0], v[1], v[2]);
+    }
+
+    static string State(GameHost game)
+    {
+        return Regex.Match(game.Execute("show MatchManager"), @"GameState=(\w+)").Groups[1].Value;
+    }
+
+    [Fact]
+    public void KickOffRedDrivesAndScoresToGameOverPaid()
+    {
+        var game = KickOff();
+        var settings = GM.instance.Settings;
+        int coins = settings.Coins;
+        var screen = game.Execute("show");
+        Assert.Contains("HomeName: GER", screen);
+        Assert.Contains("RedScore: 0", screen);
+
+        Hold(game, "red_player1");
+        Assert.Equal("RedActive", State(game));
+        Assert.Contains("RedPlayerHighlight (active)", game.Execute("show RedPlayerHighlight"));
+        float z = Field(game, "red_player1").z;
+        Run(game, "drag 540 900 540 1300");
+        Assert.True(Field(game, "red_player1").z > z + 0.5f);
+        Run(game, "exit red_player1 Ball");
+        Assert.Equal("BallInMotion", State(game));
+        Assert.Contains("RedPlayerHighlight (inactive)", game.Execute("show RedPlayerHighlight"));
+
+        Goal(game, "BlueGoalTrigger");
+        Assert.Contains("RedScore: 1", game.Execute("show"));
+        Assert.Equal(PlayerPositions.BluePlayerBallResetPosition, Field(game, "Ball"));
+        Goal(game, "BlueGoalTrigger");
+        Goal(game, "RedGoalTrigger");
+        Goal(game, "BlueGoalTrigger");
+        screen = game.Execute("show");
+        Assert.Contains("RedScore: 3", screen);
+        Assert.Contains("BlueScore: 1", screen);
+        Assert.Contains("GameOverText: GERMANY", screen);
+        Assert.Contains("RestartButton", screen);
+        Assert.Contains("Ball (inactive)", game.Execute("show Ball"));
+        Assert.Equal(coins + 250, settings.Coins);
+        Assert.Equal(1, settings.AllTimeWon);
+        Assert.Equal(3, settings.AllTimeGoalsScored);
+        Assert.Equal(1, settings.AllTimeGoalsConceded);
+    }
+
+    [Fact]
+    public void OpponentShootsHeldBallAndMovesItsGoalkeeper()
+    {
+        var game = KickOff();
+        Assert.Equal(AIDifficulty.Beginner, GM.instance.AIDifficulty);
+
+        // A kick sends the ball rolling to the right: the blue goalkeeper follows it, within its goal.
+        GameObject.Find("Ball").GetComponent<Rigidbody>().velocity = new Vector3(3f, 0f, 0.5f);
+        Run(game, "wait 2");
+        Assert.True(Field(game, "goalkeeper_blue").x > 2f);
+        Run(game, "wait 2");
+        Assert.Equal(3f, Field(game, "goalkeeper_blue").x, 2);
+
+        Hold(game, "blue_player2");
+        Assert.Equal("BlueActive", State(game));
+        Run(game, "wait 1.5");
+        Assert.Equal(Vector3.zero, Field(game, "blue_player2", "force"));
+        Run(game, "wait 1.2");
+        var force = Field(game, "blue_player2", "force");
+        Assert.True(force.z < -500f, "drives toward the red goal: " + force);
+        Run(game, "wait 0.5");
+        Assert.Equal(Vector3.zero, Field(game, "blue_player2", "force"));
+    }
+
+    [Fact]
+    public void OutOfBoundsGoesToTheSideThatDidNotTouchLast()
+    {
+        var game = KickOff();
+        Run(game, "collide red_player1 Ball", "exit OutOfBounds Ball", "wait 0.1");
+        Assert.Equal(PlayerPositions.BluePlayerBallResetPosition, Field(game, "Ball"));
+        Run(game, "collide blue_player1 Ball", "exit OutOfBounds Ball", "wait 0.1");
+        Assert.Equal(PlayerPositions.RedPlayerBallResetPosition, Field(game, "Ball"));
+    }
+
+    [Fact]
+    public void PossessionTimesOutAfterFifteenSeconds()
+    {
+        var game = KickOff();
+        Hold(game, "red_player2");
+        Run(game, "wait 14");
+        Assert.Equal("RedActive", State(game));
+        Run(game, "wait 1.2");
+        Assert.Equal("BallInMotion", State(game));
+        Assert.Equal(PlayerPositions.BluePlayerBallResetPosition, Field(game, "Ball"));
+        Assert.Contains("RedPlayerHighlight (inactive)", game.Execute("show RedPlayerHighlight"));
+    }
+
+    [Fact]
+    public void RestartThenQuitToTheMenuAfterDefeat()
+    {
+        var game = KickOff();
+        int coins = GM.instance.Settings.Coins;
+        for (int i = 0; i < 3; i++)
+        {
+            Goal(game, "RedGoalTrigger");
+        }
+        Assert.Contains("BlueScore: 3", game.Execute("show"));
+        Assert.Equal(coins + 50, GM.instance.Settings.Coins);
+        Assert.Equal(1, GM.instance.Settings.AllTimeLost);
+
+        Run(game, "wait 1", "call MatchManager RestartMatch", "wait 3");
+        Assert.Contains("RedScore: 0", game.Execute("show"));
+        Assert.DoesNotContain("BlueScore: 3", game.Execute("show"));
+        CoinToss(game);
+        for (int i = 0; i < 3; i++)
+        {
+            Goal(game, "RedGoalTrigger");
+        }
+        Run(game, "wait 1", "call MatchManager QuitMatch", "wait 3");
+        Assert.Contains("Scene: Menu", game.Execute("show"));
+        Assert.Equal(MenuScreen.MainMenu, GM.instance.MenuScreen);
+        Assert.Equal(2, GM.instance.Settings.AllTimeLost);
+    }
+
+    [Fact]
+    public void MatchSpeedCameraAndBallReset()
+    {
+        var game = KickOff();
+        Run(game, "call MatchManager IncreaseTimescale");
+        Assert.Contains("GameSpeedText: Gamespeed: 1.1X", game.Execute("show"));
+        for (int i = 0; i < 15; i++)
+        {
+            Run(game, "call MatchManager DecreaseTimescale");
+        }
+        Assert.Contains("GameSpeedText: Gamespeed: 0.1X", game.Execute("show"));
+        Run(game, "call Menu ChangeCamera", "wait 6");
+        Assert.Equal(Field(game, "StandCamera"), Field(game, "Main Camera"));
+        Run(game, "collide red_player1 Ball", "exit OutOfBounds Ball", "call Menu ResetBall");
+        Assert.Equal(PlayerPositions.RedPlayerBallResetPosition, Field(game, "Ball"));
+    }
+
+    [Fact]
+    public void PauseStopsTimeResumeRestoresSpeedQuitCounts()
+    {
+        var game = KickOff();
+        Run(game, "key Escape", "wait 1");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("ResumeButton: RESUME", game.Execute("show"));
+        Assert.Contains("ResultHolder (inactive)", game.Execute("show ResultHolder"));
+
+        Run(game, "call PauseMenu GoToSettings", "wait 1", "call GameSpeedSelector Next", "toggle SoundEffectsToggle");
+        Assert.False(GM.instance.Settings.AreSoundEffectsEnabled);
+        Assert.Equal(2, GM.instance.Settings.GameSpeed);
+        Run(game, "call PauseMenu CloseSettings", "wait 1", "call PauseMenu ResumeMatch", "wait 1");
+        Assert.Equal(2f, Time.timeScale);
+        Assert.Contains("ResultHolder (active)", game.Execute("show ResultHolder"));
+
+        Run(game, "key Escape", "wait 1", "call PauseMenu QuitMatch", "wait 3");
+        Assert.Contains("Scene: Menu", game.Execute("show"));
+        Assert.Equal(0, GM.instance.Settings.AllTimeLost);
+    }
+
+    static GameHost League(string play)
+    {
+        var game = TestHost.AtRootMenu();
+        Run(game, Menu + "GoToSinglePlayerHub", "wait 2", Menu + "ShowLeague", "wait 2", Menu + "ShowNewLeague", "wait 2",
+            Menu + "CreateNewLeague", "wait 2", Menu + play, "wait 3");
+        CoinToss(game);
+        return game;
+    }
+
+    static GameHost Cup()
+    {
+        var game = TestHost.AtRootMenu();
+        Run(game, Menu + "GoToSinglePlayerHub", "wait 2", Menu + "ShowCup", "wait 2", Menu + "ShowNewCup", "wait 2",
+            Menu + "CreateNewCup", "wait 2", Menu + "PlayCupGame", "wait 3");
+        CoinToss(game);
+        return game;
+    }
+
+    [Fact]
+    public void LeagueMatchSavesTheRoundAndGoesBackToCentral()
+    {
+        var game = League("PlayLeagueGame");
+        Assert.Equal(GameMode.SinglePlayerLeague, GM.instance.GameMode);
+        for (int i = 0; i < 3; i++)
+        {
+            Goal(game, "BlueGoalTrigger");
+        }
+        Assert.Contains("GameOverLeagueText: VICTORY", game.Execute("show"));
+        var league = SaveManager.GetSavedLeague();
+        Assert.True(league.Rounds[0].IsFinished);
+        Assert.False(league.Rounds[1].IsFinished);
+        var mine = league.Rounds[0].Fixtures.Single(f => f.HomeTeamId == league.UserTeamId || f.AwayTeamId == league.UserTeamId);
+        Assert.Equal(3, mine.HomeTeamId == league.UserTeamId ? mine.HomeScore : mine.AwayScore);
+
+        Run(game, "wait 1", "call MatchManager GoBackToLeagueCentral", "wait 3");
+        Assert.Contains("Scene: Menu", game.Execute("show"));
+        Assert.Equal(MenuScreen.SinglePlayerLeagueCentral, GM.instance.MenuScreen);
+    }
+
+    [Fact]
+    public void QuittingALeagueMatchCountsAsLostThreeNil()
+    {
+        var game = League("PlayLeagueGame");
+        Run(game, "key Escape", "wait 1", "call PauseMenu QuitMatch", "wait 1");
+        Assert.Contains("AreYouSureText", game.Execute("show"));
+        Run(game, "call PauseMenu QuitYes", "wait 3");
+        Assert.Contains("Scene: Menu", game.Execute("show"));
+        var league = SaveManager.GetSavedLeague();
+        var mine = league.Rounds[0].Fixtures.Single(f => f.HomeTeamId == league.UserTeamId || f.AwayTeamId == league.UserTeamId);
+        Assert.True(league.Rounds[0].IsFinished);
+        Assert.Equal(0, mine.HomeTeamId == league.UserTeamId ? mine.HomeScore : mine.AwayScore);
+        Assert.Equal(3, mine.HomeTeamId == league.UserTeamId ? mine.AwayScore : mine.HomeScore);
+    }
+
+    [Fact]
+    public void CupMatchMovesTheWinnersOn()
+    {
+        var game = Cup();
+        Assert.Equal(GameMode.SinglePlayerCup, GM.instance.GameMode);
+        for (int i = 0; i < 3; i++)
+        {
+            Goal(game, "BlueGoalTrigger");
+        }
+        var cup = SaveManager.GetSavedCup();
+        Assert.True(cup.Rounds[0].IsFinished);
+        var next = cup.Rounds[1].Fixtures;
+        Assert.Contains(next, f => f.HomeTeamId == cup.UserTeamId || f.AwayTeamId == cup.UserTeamId);
+        Assert.All(next, f => Assert.True(f.HomeTeamId != 0 && f.AwayTeamId != 0));
+        Run(game, "wait 1", "call MatchManager GoBackToLeagueCentral", "wait 3");
+        Assert.Equal(MenuScreen.SinglePlayerCupCentral, GM.instance.MenuScreen);
+    }
+
+    [Fact]
+    public void SplitScreenHalvesDriveBothTeamsAndPayFifty()
+    {
+        var game = TestHost.AtRootMenu();
+        int coins = GM.instance.Settings.Coins;
+        Run(game, Menu + "LoadSplitScreenScene", "wait 2", Menu + "StartSplitScreen", "wait 3");
+        CoinToss(game);
+        Assert.Contains("GameControllerSplitScreen", game.Execute("show Controller"));
+
+        Hold(game, "red_player1");
+        float z = Field(game, "red_player1").z;
+        Run(game, "drag 540 300 540 700");
+        Assert.True(Field(game, "red_player1").z > z + 0.5f);
+        Run(game, "exit red_player1 Ball");
+
+        Hold(game, "blue_player1");
+        Assert.Equal("BlueActive", State(game));
+        var blue = Field(game, "blue_player1");
+        Run(game, "drag 540 1300 540 1700");
+        Assert.NotEqual(blue, Field(game, "blue_player1"));
+        Run(game, "exit blue_player1 Ball");
+
+        for (int i = 0; i < 3; i++)
+        {
+            Goal(game, "BlueGoalTrigger");
+        }
+        Assert.Contains("GameOverText", game.Execute("show"));
+        Assert.Equal(coins + 50, GM.instance.Settings.Coins);
+        Assert.Equal(0, GM.instance.Settings.AllTimeGoalsScored);
+    }
+}
