@@ -43,12 +43,10 @@ static partial class Scenes
         look.PitchSelectorLabel = Tx("PitchLabel", p);
         look.PitchLockedPanel = Obj("PitchLocked", p);
         Tx("PitchLockedText", look.PitchLockedPanel, "LOCKED");
-        Btn("PitchStoreButton", look.PitchLockedPanel, "STORE");
         look.BallPreview = Im("BallPreview", p);
         look.BallSelectorLabel = Tx("BallLabel", p);
         look.BallLockedPanel = Obj("BallLocked", p);
         Tx("BallLockedText", look.BallLockedPanel, "LOCKED");
-        Btn("BallStoreButton", look.BallLockedPanel, "STORE");
         look.SelectButton = MenuBtn("AppearanceSelect", p, "SELECT");
         handler.AppearanceHandler = Handle<MainMenuHandlers>("Appearance", canvas, p,
             MenuBtn("PitchArrows", p, "< PITCH >"), MenuBtn("BallArrows", p, "< BALL >"), look.SelectButton).gameObject;

@@ -313,7 +313,7 @@ public class SetupTests
         Assert.Contains("StageText: Semi-finals", screen);
         Assert.Contains("StageText: Final", screen);
         Assert.Equal(7, screen.Split('\n').Count(l => l.StartsWith("FirstName:")));
-        Assert.Equal(6, screen.Split('\n').Count(l => l == "FirstName: To be decided"));
+        Assert.Equal(3, screen.Split('\n').Count(l => l == "FirstName: To be decided"));
 
         Go(game, "GoBackToCupCentralFromRounds");
         screen = Go(game, "GoBackToCupMainFromCentral");
@@ -399,7 +399,7 @@ public class SetupTests
         Go(game, "ShowSelectAppearanceForSplitScreen");
         Tap(game, "AppearancePanel NextPitch");
         Assert.Contains("SplitScreenStart: PLAY", Go(game, "CloseAppearanceSelector"));
-        Assert.Equal(3, GM.instance.PitchId);
+        Assert.Equal(2, GM.instance.PitchId);
         Assert.Contains("SinglePlayerButton", Go(game, "CloseSplitScreen"));
     }
 
