@@ -16,6 +16,8 @@ using UnityEngine.UI;
 public class GameHost
 {
     static bool _prefabsRegistered;
+    // Pairs that touch since `enter` until `exit`: the physics engine reports them every frame.
+    static readonly List<KeyValuePair<GameObject, Collider>> _touching = new List<KeyValuePair<GameObject, Collider>>();
     bool _quit;
 
     public GameHost(string dataDir = null)
@@ -32,6 +34,8 @@ public class GameHost
             FieldInfo f = typeof(GM).Assembly.GetType(parts[0]).GetField(parts[1], BindingFlags.Static | BindingFlags.NonPublic);
             f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
         }
+        PhotonNetwork.Reset();
+        _touching.Clear();
         Engine.RegisterScene("Logo", Scenes.BuildLogo);
         Engine.RegisterScene("Menu", Scenes.BuildMenu);
         Engine.RegisterScene("SinglePlayerScene", Scenes.BuildSinglePlayer);
@@ -85,7 +89,10 @@ public class GameHost
         {
             case "wait":
                 Need(a, 1);
-                Engine.Run(float.Parse(a[0], CultureInfo.InvariantCulture));
+                for (int i = (int)Math.Round(float.Parse(a[0], CultureInfo.InvariantCulture) / Engine.FrameTime); i > 0; i--)
+                {
+                    Step();
+                }
                 return "";
             case "call":
                 Need(a, 2);
@@ -110,7 +117,7 @@ public class GameHost
             case "key":
                 Need(a, 1);
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[0], true));
-                Engine.Step();
+                Step();
                 return "";
             case "enter":
             case "stay":
@@ -121,7 +128,13 @@ public class GameHost
                 {
                     throw new Exception(a[1] + " has no Collider");
                 }
-                Find(a[0], false).SendMessage("OnTrigger" + char.ToUpper(cmd[0]) + cmd.Substring(1), other);
+                GameObject trigger = Find(a[0], false);
+                _touching.RemoveAll(t => t.Key == trigger && t.Value == other);
+                if (cmd == "enter")
+                {
+                    _touching.Add(new KeyValuePair<GameObject, Collider>(trigger, other));
+                }
+                trigger.SendMessage("OnTrigger" + char.ToUpper(cmd[0]) + cmd.Substring(1), other);
                 return "";
             case "collide":
                 Need(a, 2);
@@ -308,13 +321,24 @@ public class GameHost
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 
+    // One frame, with the touching pairs reported to their triggers first.
+    static void Step()
+    {
+        _touching.RemoveAll(t => t.Key == null || t.Value == null);
+        foreach (var t in _touching.ToArray())
+        {
+            t.Key.SendMessage("OnTriggerStay", t.Value);
+        }
+        Engine.Step();
+    }
+
     // A person's press, move and release over frames: the mouse, and one finger for code that reads touches.
     static void Drag(Vector2 from, Vector2 to, float seconds)
     {
         int steps = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
         Input.SetMouse(from, true);
         Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
-        Engine.Step();
+        Step();
         Vector2 last = from;
         for (int i = 1; i <= steps && seconds > 0f; i++)
         {
@@ -322,11 +346,11 @@ public class GameHost
             Input.SetMouse(p, true);
             Input.SetTouches(new Touch { fingerId = 0, position = p, deltaPosition = p - last, phase = TouchPhase.Moved });
             last = p;
-            Engine.Step();
+            Step();
         }
         Input.SetMouse(to, false);
         Input.SetTouches(new Touch { fingerId = 0, position = to, deltaPosition = to - last, phase = TouchPhase.Ended });
-        Engine.Step();
+        Step();
     }
 
     // The screen as text: the scene, then `Name: text` for every active object with a text, in hierarchy order.

@@ -132,7 +132,6 @@ static partial class Scenes
 
     public static void RegisterMultiplayerPrefabs()
     {
-        PhotonNetwork.Reset();
         // Outfield positions of the three red formations (red defends the goal at negative z);
         // blue's are the same turned half around.
         var formations = new[]

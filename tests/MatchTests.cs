@@ -41,11 +41,7 @@ public class MatchTests
     // The ball stays at a player's feet for over half a second, as the physics reports it.
     static void Hold(GameHost game, string player)
     {
-        game.Execute("enter " + player + " Ball");
-        for (int i = 0; i < 32; i++)
-        {
-            Run(game, "stay " + player + " Ball", "wait 0.0167");
-        }
+        Run(game, "enter " + player + " Ball", "wait 0.55");
     }
 
     // The ball crosses a goal line; the banner is tapped away.
@@ -113,35 +109,52 @@ public class MatchTests
     [Fact]
     public void OpponentShootsHeldBallAndMovesItsGoalkeeper()
     {
+        // Beginner: the goalkeeper is slow and a held ball waits 2.5 s.
         var game = KickOff();
         Assert.Equal(AIDifficulty.Beginner, GM.instance.AIDifficulty);
-
         // A kick sends the ball rolling to the right: the blue goalkeeper follows it, within its goal.
         GameObject.Find("Ball").GetComponent<Rigidbody>().velocity = new Vector3(3f, 0f, 0.5f);
-        Run(game, "wait 2");
-        Assert.True(Field(game, "goalkeeper_blue").x > 2f);
+        Run(game, "wait 1");
+        Assert.InRange(Field(game, "goalkeeper_blue").x, 1.9f, 2.1f);
         Run(game, "wait 2");
         Assert.Equal(3f, Field(game, "goalkeeper_blue").x, 2);
-
         Hold(game, "blue_player2");
         Assert.Equal("BlueActive", State(game));
-        Run(game, "wait 1.5");
+        Run(game, "wait 2");
         Assert.Equal(Vector3.zero, Field(game, "blue_player2", "force"));
-        Run(game, "wait 1.2");
+
+        // World class (chosen in the kick-off screen): after half a second, straight at the red goal, then let go.
+        game = KickOff("call Difficulty Previous");
+        Assert.Equal(AIDifficulty.WorldClass, GM.instance.AIDifficulty);
+        Hold(game, "blue_player2");
+        Run(game, "wait 0.3");
+        Assert.Equal(Vector3.zero, Field(game, "blue_player2", "force"));
+        Run(game, "wait 0.4");
         var force = Field(game, "blue_player2", "force");
-        Assert.True(force.z < -500f, "drives toward the red goal: " + force);
+        var aim = new Vector3(0f, 0.5f, -10f) - Field(game, "blue_player2");
+        Assert.True(force.z < -1000f, "drives toward the red goal: " + force);
+        Assert.Equal(aim.x / aim.z, force.x / force.z, 2);
         Run(game, "wait 0.5");
         Assert.Equal(Vector3.zero, Field(game, "blue_player2", "force"));
     }
 
     [Fact]
-    public void OutOfBoundsGoesToTheSideThatDidNotTouchLast()
+    public void OutOfBoundsGoesToTheSideThatDidNotTouchLastAndMissedChance()
     {
         var game = KickOff();
+        var sound = SoundManager.instance.EffectsSource;
         Run(game, "collide red_player1 Ball", "exit OutOfBounds Ball", "wait 0.1");
         Assert.Equal(PlayerPositions.BluePlayerBallResetPosition, Field(game, "Ball"));
+        Assert.Equal("WhistleShort", sound.LastOneShot.name);
         Run(game, "collide blue_player1 Ball", "exit OutOfBounds Ball", "wait 0.1");
         Assert.Equal(PlayerPositions.RedPlayerBallResetPosition, Field(game, "Ball"));
+
+        // A fast ball passing the goal: the missed-chance sound; a slow one: none.
+        Run(game, "enter RedMissedChanceTrigger Ball");
+        Assert.Equal("WhistleShort", sound.LastOneShot.name);
+        GameObject.Find("Ball").GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, -9f);
+        Run(game, "enter RedMissedChanceTrigger Ball");
+        Assert.Equal("MissedChance", sound.LastOneShot.name);
     }
 
     [Fact]

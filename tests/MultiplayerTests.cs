@@ -11,18 +11,12 @@ public class MultiplayerTests : IDisposable
     GameHost game;
     string kitPath;
 
-    public MultiplayerTests()
-    {
-        PhotonNetwork.Reset();
-    }
-
     public void Dispose()
     {
         if (kitPath != null)
         {
             Engine.RegisterResource(kitPath, null);
         }
-        PhotonNetwork.Reset();
     }
 
     string Run(string line, float wait = 0f)
