@@ -98,9 +98,8 @@ public class MatchManager : MonoBehaviour {
 
         TapToContinueTextInitialPosition = TapToContinueText.rectTransform.localPosition;
 
-        // This overwrites the speed shown in Awake, but the label is not refreshed here, so the
-        // gamespeed text can differ from the real speed until the speed is next changed.
         Time.timeScale = (float)GM.instance.Settings.GameSpeed;
+        QualityText.text = string.Format("Gamespeed: {0}X", Time.timeScale);
 
         RedScoreText.text = "0";
         BlueScoreText.text = "0";
