@@ -49,7 +49,7 @@ static partial class Scenes
         Tx("BallLockedText", look.BallLockedPanel, "LOCKED");
         look.SelectButton = MenuBtn("AppearanceSelect", p, "SELECT");
         handler.AppearanceHandler = Handle<MainMenuHandlers>("Appearance", canvas, p,
-            MenuBtn("PitchArrows", p, "< PITCH >"), MenuBtn("BallArrows", p, "< BALL >"), look.SelectButton).gameObject;
+            MenuBtn("PitchArrows", p, "< PITCH >"), MenuBtn("BallArrows", p, "< BALL >")).gameObject;
 
         BuildLeagueSetup(canvas, handler);
         BuildCupSetup(canvas, handler);

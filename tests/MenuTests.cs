@@ -1,6 +1,12 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -32,30 +38,71 @@ public class MenuTests
     {
         var game = TestHost.NewGame();
         Assert.StartsWith("Scene: Logo", Show(game));
+        // The logo fades in, then out, before the menu loads.
+        game.Execute("wait 0.1");
+        Assert.Equal(0f, LogoAlpha(game));
         game.Execute("wait 1");
+        Assert.True(LogoAlpha(game) > 0.5f);
+        game.Execute("wait 2");
         Assert.StartsWith("Scene: Logo", Show(game));
-        game.Execute("wait 8");
+        Assert.True(LogoAlpha(game) < 0.5f);
+        game.Execute("wait 6");
         string screen = Show(game);
         Assert.StartsWith("Scene: Menu", screen);
         Assert.Contains("StartButton: TAP TO START", screen);
         Assert.True(GM.instance.Countries.AllCountries().Count >= 2);
-        Assert.Equal("en", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        Assert.Equal("en", Language());
+
+        // No saved language: the device's when supported, else English.
+        var device = CultureInfo.CurrentUICulture;
+        try
+        {
+            CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+            TestHost.NewGame().Execute("wait 9");
+            Assert.Equal("de", Language());
+            CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+            TestHost.NewGame().Execute("wait 9");
+            Assert.Equal("en", Language());
+        }
+        finally
+        {
+            CultureInfo.CurrentUICulture = device;
+        }
+    }
+
+    static float LogoAlpha(GameHost game)
+    {
+        var alpha = Regex.Match(game.Execute("show Logo"), @"color=RGBA\(.*, ([\d.]+)\)").Groups[1].Value;
+        return float.Parse(alpha, CultureInfo.InvariantCulture);
+    }
+
+    static string Language()
+    {
+        return SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
     }
 
     [Fact]
     public void FirstVisitPaysTheBonusOnceAndShowsMessagesAndTutorialsOneAtATime()
     {
         string dir = TestHost.NewDir();
-        var game = TestHost.AtRootMenu(dir);
+        var game = new GameHost(dir);
+        game.Execute("wait 9");
+        Assert.True(Saved.ShouldAuthenticate);
+        game.Execute("call MainMenuEventHandler ShowStartMenu");
+        // Sign-in waits until the root menu has appeared, then is asked for once.
+        game.Execute("wait 0.9");
+        Assert.Contains("SinglePlayerButton: SINGLE PLAYER", Show(game));
+        Assert.False(Social.localUser.authenticated);
+        game.Execute("wait 2.1");
+        Assert.True(Social.localUser.authenticated);
+        Assert.False(Saved.ShouldAuthenticate);
         string screen = Show(game);
-        Assert.Contains("SinglePlayerButton: SINGLE PLAYER", screen);
         // 3000 for the first visit and 200 for the first day.
         Assert.Contains("StatsCoins: 3200", screen);
         Assert.Contains("MessageText: Welcome! Here are 3000 coins to start.", screen);
         Assert.Contains("MessageDismiss: Next", screen);
         Assert.Contains("TutorialText: Welcome! Flick your players to score goals.", screen);
         Assert.Equal(6, GM.instance.Tutorials.Count);
-        Assert.True(Social.localUser.authenticated);
 
         Call(game, "MessageBox DismissMessage", 1.2f);
         screen = Show(game);
@@ -80,6 +127,8 @@ public class MenuTests
         Assert.Contains("StatsCoins: 3200", screen);
         Assert.DoesNotContain("MessageText", screen);
         Assert.DoesNotContain("TutorialText", screen);
+        Assert.Empty(GM.instance.Tutorials);
+        Assert.True(Social.localUser.authenticated);
     }
 
     [Fact]
@@ -139,7 +188,7 @@ public class MenuTests
         // Restart: everything chosen is back, and so are the coins.
         game = TestHost.AtRootMenu(dir);
         Assert.Contains("StatsCoins: 3200", Show(game));
-        Assert.Equal("de", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        Assert.Equal("de", Language());
         Assert.Contains("isPlaying=False", game.Execute("show MainMenu"));
         Call(game, "MainMenuEventHandler LoadSettings");
         screen = Show(game);
@@ -214,6 +263,8 @@ public class MenuTests
         Assert.Contains("ball-pack1", Saved.PurchasedProducts);
         Assert.Contains(GM.instance.Messages, m => m.Text == "Ball Pack 1 is yours!");
         Assert.Contains("ItemTitle: Ball Pack 1\nItemTitle: Ball Pack 2", Show(game));
+        // Signed in: the purchase goes to the cloud save at once.
+        Assert.Contains("ball-pack1", Cloud());
 
         game.Execute("call MainMenuEventHandler DisplayRewardedAd");
         game.Execute("wait 0.1");
@@ -229,6 +280,7 @@ public class MenuTests
         Call(game, "MainMenuEventHandler ShowKickOff");
         Call(game, "MainMenuEventHandler KickOffSelectAppearance");
         Call(game, "MainMenuEventHandler OpenStoreBall");
+        Assert.Equal("OpenStore source=BallSelector", UnityAnalytics.Events.Last());
         Assert.Contains("CategoryLabel: Balls", Show(game));
         Call(game, "MainMenuEventHandler CloseShop");
         Assert.Contains("(active)", game.Execute("show AppearancePanel"));
@@ -244,7 +296,8 @@ public class MenuTests
     [Fact]
     public void SocialHubSignsInAndOutShowsBothScreensAndSavesToTheCloud()
     {
-        var game = TestHost.AtRootMenu();
+        string dir = TestHost.NewDir();
+        var game = TestHost.AtRootMenu(dir);
         Call(game, "MainMenuEventHandler ShowSocialHub");
         string screen = Show(game);
         Assert.Contains("PlayerName: Player", screen);
@@ -257,9 +310,19 @@ public class MenuTests
         Assert.Contains("Button: enabled=False", game.Execute("show AchievementsButton"));
         Assert.Contains("not signed in", game.Execute("call SocialHub ShowAchievements"));
 
+        // A purchase while signed out reaches the cloud save at the next sign-in.
+        Call(game, "MainMenuEventHandler HideSocialHub");
+        Call(game, "MainMenuEventHandler LoadShop");
+        StandInStore.MarkPaid("ball-pack2");
+        game.Execute("call StoreItem(Clone)#2 Buy");
+        Assert.Contains("ball-pack2", Saved.PurchasedProducts);
+        Call(game, "MainMenuEventHandler CloseShop");
+        Call(game, "MainMenuEventHandler ShowSocialHub");
+
         // Signing in pushes the cloud save and the totals.
         string output = game.Execute("call SocialHub ToggleLogin");
         Assert.Contains("Saved Game Write: Success", output);
+        Assert.Contains("ball-pack2", Cloud());
         Assert.Contains("LoginButton: Sign out", Show(game));
         Assert.Contains("Button: enabled=True", game.Execute("show LeaderboardsButton"));
         Assert.StartsWith("Achievements:", game.Execute("call SocialHub ShowAchievements"));
@@ -268,23 +331,74 @@ public class MenuTests
 
         Call(game, "MainMenuEventHandler HideSocialHub");
         Assert.Contains("SinglePlayerButton", Show(game));
+
+        // Another device signing in to the same account gets the cloud's purchases.
+        string other = TestHost.NewDir();
+        File.Copy(Path.Combine(dir, "playgames.json"), Path.Combine(other, "playgames.json"));
+        TestHost.AtRootMenu(other);
+        Assert.Contains("ball-pack2", Saved.CloudUnlockedProducts);
+        Assert.Contains("balls-modern", Saved.CloudUnlockedProducts);
+    }
+
+    // What the cloud save holds (read as the signed-in player).
+    static string Cloud()
+    {
+        string data = null;
+        var client = PlayGamesPlatform.Instance.SavedGame;
+        client.OpenWithAutomaticConflictResolution("purchasecloudsync", DataSource.ReadNetworkOnly, ConflictResolutionStrategy.UseLongestPlaytime,
+            (status, saved) => client.ReadBinaryData(saved, (s, bytes) => data = Encoding.UTF8.GetString(bytes)));
+        return data;
     }
 
     [Fact]
-    public void AnalyticsRecordStoreOpensAndGameStartsAndTheFirstMatchAchievement()
+    public void AnalyticsRecordStoreOpensAndGameStartsAndTheMatchIsReportedAndKept()
     {
-        var game = TestHost.AtRootMenu();
+        string dir = TestHost.NewDir();
+        var game = TestHost.AtRootMenu(dir);
         int before = UnityAnalytics.Events.Count;
         Call(game, "MainMenuEventHandler LoadShop");
         Assert.Equal("OpenStore source=MainMenu", UnityAnalytics.Events.Last());
         Call(game, "MainMenuEventHandler CloseShop");
         Call(game, "MainMenuEventHandler GoToSinglePlayerHub");
         Call(game, "MainMenuEventHandler ShowKickOff");
+        Call(game, "MainMenuEventHandler KickOffSelectAppearance");
+        // A locked pitch (Meadow) is what sends a player to the store.
+        for (int i = 0; i < 4; i++)
+        {
+            Call(game, "AppearancePanel NextPitch", 0.1f);
+        }
+        Assert.Contains("(inactive)", game.Execute("show AppearanceSelect"));
+        Call(game, "MainMenuEventHandler OpenStorePitch");
+        Assert.Equal("OpenStore source=PitchSelector", UnityAnalytics.Events.Last());
+        // The store closes back to the pitch selector, which closes back to the kick-off.
+        Call(game, "MainMenuEventHandler CloseShop");
+        Call(game, "MainMenuEventHandler CloseAppearanceSelector");
+        Assert.Contains("(active)", game.Execute("show KickOffPanel"));
         game.Execute("call MainMenuEventHandler StartKickOff");
         Assert.Equal("StartSinglePlayerGame", UnityAnalytics.Events.Last());
-        Assert.Equal(before + 2, UnityAnalytics.Events.Count);
-        Assert.NotEmpty(PlayGamesPlatform.Achievements);
-        game.Execute("wait 3");
+        Assert.Equal(before + 3, UnityAnalytics.Events.Count);
+        Assert.Contains("ACHIEVEMENT_ID_FIRST_MATCH", PlayGamesPlatform.Achievements.Keys);
+
+        // Achievements and scores are reported as they are earned: the first goal, then the win.
+        game.Execute("wait 12");
         Assert.StartsWith("Scene: SinglePlayerScene", Show(game));
+        for (int goal = 1; goal <= 3; goal++)
+        {
+            foreach (string line in new[] { "enter BlueGoalTrigger Ball", "wait 4", "tap", "wait 2" })
+            {
+                Assert.DoesNotContain("error", game.Execute(line));
+            }
+            Assert.Contains("ACHIEVEMENT_ID_FIRST_GOAL", PlayGamesPlatform.Achievements.Keys);
+            Assert.Equal(goal == 3 ? 1 : 0, PlayGamesPlatform.Scores["LEADERBOARD_VICTORIES_ID"]);
+        }
+        Assert.Contains("ACHIEVEMENT_ID_FIRST_WIN", PlayGamesPlatform.Achievements.Keys);
+        Assert.Equal(3, PlayGamesPlatform.Scores["LEADERBOARD_GOAL_DIFFERENCE_ID"]);
+
+        // The stats and coins the match paid survive a restart.
+        game = TestHost.AtRootMenu(dir);
+        string screen = Show(game);
+        Assert.Contains("StatsPlayed: 1\nStatsWon: 1", screen);
+        Assert.Contains("StatsGoalsScored: 3", screen);
+        Assert.Contains("StatsCoins: 3450", screen);
     }
 }
