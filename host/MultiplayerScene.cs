@@ -5,13 +5,14 @@ using UnityEngine.UI.Extensions;
 
 /// <summary>
 /// The online match: the match manager and what it finds or binds, the matchmaker, the networked
-/// ball, the empty controller, waiting panel, ping counter, pause menu, and the team prefabs that
-/// PhotonNetwork.Instantiate asks for.
+/// ball, goal and out-of-bounds triggers, the empty controller, waiting panel, ping counter, pause
+/// menu, and the team prefabs that PhotonNetwork.Instantiate asks for.
 /// </summary>
 static partial class Scenes
 {
     public static void BuildMultiplayer()
     {
+        PhotonNetwork.OpponentReceives = OpponentRuns;
         var camera = Obj("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
@@ -25,8 +26,9 @@ static partial class Scenes
         coinCamera.transform.position = new Vector3(0f, 50f, -3f);
         Obj("50Cent", coinCamera).transform.position = new Vector3(0f, 50f, 0f);
 
-        MpGoal("BlueGoalTrigger", 10f);
-        MpGoal("RedGoalTrigger", -10f);
+        MpTrigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
+        MpTrigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
+        MpTrigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
 
         var ball = Obj("Ball");
         ball.tag = "Ball";
@@ -114,12 +116,12 @@ static partial class Scenes
         return handler;
     }
 
-    static void MpGoal(string name, float z)
+    static GameObject MpTrigger(string name, float z)
     {
-        var goal = Obj(name);
-        goal.transform.position = new Vector3(0f, 0.5f, z);
-        goal.AddComponent<BoxCollider>().isTrigger = true;
-        goal.AddComponent<GoalTriggerScript>();
+        var trigger = Obj(name);
+        trigger.transform.position = new Vector3(0f, 0.5f, z);
+        trigger.AddComponent<BoxCollider>().isTrigger = true;
+        return trigger;
     }
 
     static GameObject MpHighlight(string name)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -9,13 +10,13 @@ using Xunit;
 public class MultiplayerTests : IDisposable
 {
     GameHost game;
-    string kitPath;
+    readonly List<string> kitPaths = new List<string>();
 
     public void Dispose()
     {
-        if (kitPath != null)
+        foreach (string path in kitPaths)
         {
-            Engine.RegisterResource(kitPath, null);
+            Engine.RegisterResource(path, null);
         }
     }
 
@@ -43,13 +44,13 @@ public class MultiplayerTests : IDisposable
         Run("call MainMenuEventHandler StartMultiplayerMatch", 3f);
     }
 
-    // A kit for the chosen country, so the team's jerseys can be seen to change.
-    Texture ShipKit()
+    // A kit for that country (else the chosen one), so a team's jerseys can be seen to change.
+    Texture ShipKit(string code = null)
     {
-        string code = GM.instance.Countries.GetCountryWithId(GM.instance.MultiplayerCountry).countryCode;
-        kitPath = "Jerseys/" + code;
+        code = code ?? GM.instance.Countries.GetCountryWithId(GM.instance.MultiplayerCountry).countryCode;
+        kitPaths.Add("Jerseys/" + code);
         var kit = new Texture2D(1, 1);
-        Engine.RegisterResource(kitPath, kit);
+        Engine.RegisterResource("Jerseys/" + code, kit);
         return kit;
     }
 
@@ -73,15 +74,18 @@ public class MultiplayerTests : IDisposable
         string joined = Run("opponent join");
         Assert.Contains("opponent joined the room", joined);
         Assert.Matches(@"sent to opponent: MultiplayerMatchMaker\.SetupGameObjectsAndStartGame\([123]\)", joined);
-        Assert.Contains("sent to opponent: MultiplayerMatchMaker.SetRemotePlayerJerseys(" + kitPath.Substring(8) + ")", joined);
+        string code = kitPaths[0].Substring(8);
+        Assert.Contains("sent to opponent: MultiplayerMatchMaker.SetRemotePlayerJerseys(" + code + ")", joined);
 
         string screen = Run("show");
         Assert.DoesNotContain("WaitingText", screen);
-        Assert.Contains("HomeName: " + kitPath.Substring(8), screen);
+        Assert.Contains("HomeName: " + code, screen);
         Assert.Contains("(inactive)", Run("show BlueGoalTrigger"));
         Assert.Contains("(active)", Run("show RedGoalTrigger"));
         Assert.Contains("GameControllerMultiplayerRed", Run("show Controller"));
         Assert.Contains("ownerId=1, isMine=True", Run("show goalkeeper_red"));
+        // The guest's copy of the setup instantiated his team over the network.
+        Assert.Contains("ownerId=2, isMine=False", Run("show goalkeeper_blue"));
         Assert.Same(kit, GameObject.Find("red_player1").GetComponent<Renderer>().material.mainTexture);
 
         // The master's toss goes to both sides; the winner's side restarts once the coin has dropped.
@@ -100,8 +104,13 @@ public class MultiplayerTests : IDisposable
         StartOnline();
         Run("opponent join", 5f);
 
+        // Out of bounds after a red touch: the ball's owner (this side) tells both sides; blue restarts.
+        Run("collide red_player1 Ball");
+        Run("exit OutOfBounds Ball", 1f);
+        Assert.Contains("position=(0.00, 0.50, 3.00)", Run("show Ball"));
+
         // The guest reports goals in the blue goal; this side reports its own (red) goal.
-        Run("opponent rpc Ball GoalNotification BlueGoalTrigger", 3f);
+        Assert.Contains("sent to opponent: Ball.OutOfBoundsNotification()", Run("opponent rpc Ball GoalNotification BlueGoalTrigger", 3f));
         Assert.Contains("RedScore: 1", Run("show"));
         Run("enter RedGoalTrigger Ball", 3f);
         Assert.Contains("BlueScore: 1", Run("show"));
@@ -136,6 +145,11 @@ public class MultiplayerTests : IDisposable
         Assert.Contains("sent to opponent: MultiplayerMatchMaker.SetRemotePlayerJerseys(", setup);
         Assert.Contains("(active)", Run("show BlueTeam2(Clone)"));
         Assert.Contains("ownerId=2, isMine=True", Run("show goalkeeper_blue"));
+        // His copy of the setup instantiated his red team here; his kit message dresses it.
+        Assert.Contains("ownerId=1, isMine=False", Run("show goalkeeper_red"));
+        Texture kit = ShipKit("FRA");
+        Run("opponent rpc MultiplayerMatchMaker SetRemotePlayerJerseys FRA");
+        Assert.Same(kit, GameObject.Find("red_player1").GetComponent<Renderer>().material.mainTexture);
         Assert.Contains("(inactive)", Run("show RedGoalTrigger"));
         Assert.Contains("GameControllerMultiplayerBlue", Run("show Controller"));
         string camera = Run("show \"Main Camera\"");
@@ -146,5 +160,27 @@ public class MultiplayerTests : IDisposable
         game.Execute("wait 3");
         Assert.DoesNotContain("sent to opponent", Run("opponent rpc MultiplayerMatchMaker SetCoinTossResult 2", 2f));
         Assert.Contains("(inactive)", Run("show CoinCanvas"));
+    }
+
+    [Fact]
+    public void TheBallFollowsItsOwnerThroughHandovers()
+    {
+        StartOnline();
+        Run("opponent join", 5f);
+        Assert.Contains("ownerId=0, isMine=True", Run("show Ball"));
+
+        // Our shot hands the ball over: it waits, frozen, for the state of its new owner.
+        Run("call MatchManager SwitchBallOwnership");
+        Assert.Contains("isKinematic=True", Run("show Ball"));
+        string sent = Run("opponent state Ball 1,0.5,6 0,0,0 0,0,0 false", 1f);
+        Assert.Contains("sent to opponent: MultiplayerMatchMaker.SetBallVectorsBeforeFreeze(", sent);
+        string ball = Run("show Ball");
+        Assert.Contains("position=(1.00, 0.50, 6.00)", ball);
+        Assert.Contains("isKinematic=False, ", ball);
+
+        // His shot hands it back with its state: it flies on here, and its state goes to him.
+        Run("opponent rpc MultiplayerMatchMaker SetBallVectorsBeforeFreeze 1,0.5,6 0,0,-5 0,0,0");
+        Assert.Equal("Ball is now yours", Run("opponent give Ball", 0.5f));
+        Assert.StartsWith("Ball sends: (1.00, 0.50, 1.00)", Run("opponent state Ball"));
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Photon PUN (network server): a local room with no server. Connecting joins the lobby,
 // joining a random room fails until one is open, creating a room makes us its master; the host's
-// stand-in-only calls bring an opponent in or take him out, open a room he hosts and deliver his RPCs.
+// stand-in-only calls bring an opponent in or take him out, open a room he hosts and deliver his RPCs,
+// his network instantiations and the serialized state of the views he owns.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,6 +29,8 @@ public static class PhotonNetwork
 
     // Stand-in only: "Object.Method(args)" of every RPC that went to the opponent.
     public static readonly List<string> SentToOthers = new List<string>();
+    // Stand-in only: told of each RPC that reaches the opponent (method, args), after it ran here.
+    public static Action<string, object[]> OpponentReceives;
 
     public static bool ConnectUsingSettings(string gameVersion)
     {
@@ -96,6 +99,17 @@ public static class PhotonNetwork
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group)
     {
+        return Create(prefabName, position, rotation, player.ID);
+    }
+
+    // Stand-in only: the opponent's PhotonNetwork.Instantiate creates the object here too, his views owned by him.
+    public static GameObject OpponentInstantiate(string prefabName)
+    {
+        return OpponentInRoom ? Create(prefabName, Vector3.zero, Quaternion.identity, opponent.ID) : null;
+    }
+
+    static GameObject Create(string prefabName, Vector3 position, Quaternion rotation, int ownerId)
+    {
         var prefab = Resources.Load(prefabName) as GameObject;
         if (prefab == null)
         {
@@ -105,7 +119,7 @@ public static class PhotonNetwork
         var go = UnityEngine.Object.Instantiate(prefab, position, rotation);
         foreach (var view in go.GetComponentsInChildren<PhotonView>(true))
         {
-            view.ownerId = player.ID;
+            view.ownerId = ownerId;
         }
         return go;
     }
@@ -166,24 +180,52 @@ public static class PhotonNetwork
     // Stand-in only: the opponent's RPC reaches the target's [PunRPC] method here.
     public static bool DeliverOpponentRpc(GameObject target, string method, object[] args)
     {
-        if (opponent == null || !room.Contains(opponent) || target == null)
+        return OpponentInRoom && target != null && Invoke(target, method, args, true);
+    }
+
+    // Stand-in only: the state the opponent serialized for a view he owns is read by its OnPhotonSerializeView here.
+    public static bool DeliverOpponentState(PhotonView view, object[] values)
+    {
+        if (!OpponentInRoom || view.isMine)
         {
             return false;
         }
-        return Invoke(target, method, args, true);
+        var stream = new PhotonStream(false);
+        foreach (var value in values)
+        {
+            stream.SendNext(value);
+        }
+        return Invoke(view.gameObject, "OnPhotonSerializeView", new object[] { stream, new PhotonMessageInfo() }, false);
+    }
+
+    // Stand-in only: what this side's copy of the view writes (what its owner sends to the other side).
+    public static object[] WriteState(PhotonView view)
+    {
+        var stream = new PhotonStream(true);
+        Invoke(view.gameObject, "OnPhotonSerializeView", new object[] { stream, new PhotonMessageInfo() }, false);
+        return stream.Values;
+    }
+
+    static bool OpponentInRoom
+    {
+        get { return opponent != null && room.Contains(opponent); }
     }
 
     internal static void SendRpc(PhotonView view, string method, PhotonTargets target, object[] args)
     {
         bool local = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || (target == PhotonTargets.MasterClient && isMasterClient);
-        bool remote = target != PhotonTargets.MasterClient || !isMasterClient;
-        if (remote && otherPlayers.Length > 0)
+        bool remote = (target != PhotonTargets.MasterClient || !isMasterClient) && OpponentInRoom;
+        if (remote)
         {
             SentToOthers.Add(string.Format("{0}.{1}({2})", view.gameObject.name, method, string.Join(", ", args.Select(a => Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture)))));
         }
         if (local && !Invoke(view.gameObject, method, args, true))
         {
             Debug.LogError(string.Format("PhotonView.RPC: no [PunRPC] {0} on {1}", method, view.gameObject.name));
+        }
+        if (remote && OpponentReceives != null)
+        {
+            OpponentReceives(method, args);
         }
     }
 

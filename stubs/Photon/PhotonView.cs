@@ -1,15 +1,13 @@
-// Stand-in for Photon PUN (network server): a networked object's view (owner, RPCs, serialization) and
-// the small types that go with it.
+// Stand-in for Photon PUN (network server): a networked object's view (owner, RPCs) and the small types
+// that go with it. Serialization runs when a state crosses: PhotonNetwork.WriteState / DeliverOpponentState.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class PhotonView : UnityEngine.MonoBehaviour
 {
-    const float SerializeInterval = 0.1f;
     // 0: a scene object, controlled by the master client.
     public int ownerId;
-    float serializeTimer;
 
     public bool isMine
     {
@@ -29,25 +27,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public void TransferOwnership(int newOwnerId)
     {
         ownerId = newOwnerId;
-    }
-
-    // Ten times a second the owner writes its observed state for the other side. The opponent's copy
-    // runs no physics here, so what he sends for the views he owns is the state this side has.
-    void Update()
-    {
-        serializeTimer += Time.unscaledDeltaTime;
-        if (serializeTimer < SerializeInterval || PhotonNetwork.otherPlayers.Length == 0)
-        {
-            return;
-        }
-        serializeTimer = 0;
-        var stream = new PhotonStream(true);
-        PhotonNetwork.Invoke(gameObject, "OnPhotonSerializeView", new object[] { stream, new PhotonMessageInfo() }, false);
-        if (!isMine && stream.Count > 0)
-        {
-            stream.isWriting = false;
-            PhotonNetwork.Invoke(gameObject, "OnPhotonSerializeView", new object[] { stream, new PhotonMessageInfo() }, false);
-        }
     }
 }
 
@@ -84,9 +63,9 @@ public class PhotonStream
 
     public bool isWriting { get; internal set; }
 
-    public int Count
+    internal object[] Values
     {
-        get { return data.Count; }
+        get { return data.ToArray(); }
     }
 
     public void SendNext(object obj)

@@ -171,7 +171,7 @@ namespace UnityEngine
             float s = Dot(a, b) < 0f ? -1f : 1f;
             Quaternion r = new Quaternion(a.x + (s * b.x - a.x) * t, a.y + (s * b.y - a.y) * t, a.z + (s * b.z - a.z) * t, a.w + (s * b.w - a.w) * t);
             float m = (float)Math.Sqrt(Dot(r, r));
-            return new Quaternion(r.x / m, r.y / m, r.z / m, r.w / m);
+            return m > 0f ? new Quaternion(r.x / m, r.y / m, r.z / m, r.w / m) : identity;
         }
 
         public override bool Equals(object other) => other is Quaternion q && this == q;
