@@ -26,12 +26,13 @@ public class HomeAwayJerseyManager : MonoBehaviour
         var team1TextureToBeApplied = homeKit;
         var team2TextureToBeApplied = awayKit;
 
-        // In league mode Team1 always wears the kit of the league country. If that country is the
-        // away side, the kits are swapped.
-        if (GM.instance.GameMode == Globals.GameMode.SinglePlayerLeague)
+        // In league and cup mode Team1 (the user's red side) always wears the kit of the user's
+        // country. If that country is the away side, the kits are swapped.
+        if (GM.instance.GameMode == Globals.GameMode.SinglePlayerLeague || GM.instance.GameMode == Globals.GameMode.SinglePlayerCup)
         {
-            team1TextureToBeApplied = GM.instance.LeagueCountry == GM.instance.HomeCountry ? homeKit : awayKit;
-            team2TextureToBeApplied = GM.instance.LeagueCountry == GM.instance.HomeCountry ? awayKit : homeKit;
+            int userCountry = GM.instance.GameMode == Globals.GameMode.SinglePlayerCup ? GM.instance.CupCountry : GM.instance.LeagueCountry;
+            team1TextureToBeApplied = userCountry == GM.instance.HomeCountry ? homeKit : awayKit;
+            team2TextureToBeApplied = userCountry == GM.instance.HomeCountry ? awayKit : homeKit;
         }
 
         // A null kit leaves that team's existing material texture untouched.

@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Globals;
+using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -93,6 +94,8 @@ public class MatchTests
         Assert.Equal(PlayerPositions.BluePlayerBallResetPosition, Field(game, "Ball"));
         Goal(game, "BlueGoalTrigger");
         Goal(game, "RedGoalTrigger");
+        Assert.Contains("ACHIEVEMENT_ID_FIRST_GOAL", PlayGamesPlatform.Achievements.Keys);
+        Assert.DoesNotContain("ACHIEVEMENT_ID_FIRST_WIN", PlayGamesPlatform.Achievements.Keys);
         Goal(game, "BlueGoalTrigger");
         screen = game.Execute("show");
         Assert.Contains("RedScore: 3", screen);
@@ -104,6 +107,11 @@ public class MatchTests
         Assert.Equal(1, settings.AllTimeWon);
         Assert.Equal(3, settings.AllTimeGoalsScored);
         Assert.Equal(1, settings.AllTimeGoalsConceded);
+        // Achievements earned at game over: a first win against a beginner; no clean sheet.
+        var earned = PlayGamesPlatform.Achievements.Keys;
+        Assert.Contains("ACHIEVEMENT_ID_FIRST_WIN", earned);
+        Assert.Contains("ACHIEVEMENT_ID_BEGINNER_DEFEATED", earned);
+        Assert.DoesNotContain("ACHIEVEMENT_ID_CLEAN_SHEET", earned);
     }
 
     [Fact]
@@ -192,6 +200,7 @@ public class MatchTests
             Goal(game, "RedGoalTrigger");
         }
         Run(game, "wait 1", "call MatchManager QuitMatch", "wait 3");
+        Assert.Contains("Ad shown: video", Debug.Lines);
         Assert.Contains("Scene: Menu", game.Execute("show"));
         Assert.Equal(MenuScreen.MainMenu, GM.instance.MenuScreen);
         Assert.Equal(2, GM.instance.Settings.AllTimeLost);
@@ -210,8 +219,52 @@ public class MatchTests
         Assert.Contains("GameSpeedText: Gamespeed: 0.1X", game.Execute("show"));
         Run(game, "call Menu ChangeCamera", "wait 6");
         Assert.Equal(Field(game, "StandCamera"), Field(game, "Main Camera"));
+        Assert.Contains("orthographic=False", game.Execute("show \"Main Camera\""));
         Run(game, "collide red_player1 Ball", "exit OutOfBounds Ball", "call Menu ResetBall");
         Assert.Equal(PlayerPositions.RedPlayerBallResetPosition, Field(game, "Ball"));
+    }
+
+    [Fact]
+    public void ChosenPitchBallAndKitsAreApplied()
+    {
+        var game = TestHost.AtRootMenu();
+        Run(game, Menu + "GoToSinglePlayerHub", "wait 2", Menu + "ShowKickOff", "wait 2", Menu + "KickOffSelectAppearance", "wait 2",
+            "call AppearancePanel NextPitch", "call AppearancePanel NextBall", Menu + "CloseAppearanceSelector", "wait 2");
+        var gm = GM.instance;
+        Assert.NotEqual(1, gm.PitchId);
+        Assert.NotEqual(1, gm.BallId);
+        string home = gm.Countries.GetCountryWithId(gm.HomeCountry).countryCode;
+        string away = gm.Countries.GetCountryWithId(gm.AwayCountry).countryCode;
+        var paths = new[] { gm.Pitches.GetPitchWithId(gm.PitchId).TexturePath, gm.Balls.GetBallWithId(gm.BallId).TexturePath,
+            "Jerseys/" + home, "Jerseys/" + away + (KitService.HaveSimilarKits(home, away) ? "_alt" : "") };
+        WithTextures(paths, () => Run(game, Menu + "StartKickOff", "wait 3"));
+        var objects = new[] { "Pitch", "Ball", "red_player1", "goalkeeper_red", "blue_player3", "goalkeeper_blue" };
+        Assert.Equal(new[] { paths[0], paths[1], paths[2], paths[2], paths[3], paths[3] }, objects.Select(TextureOf));
+    }
+
+    // The art is missing: stand-in textures, named by their paths, are there while the match loads.
+    static void WithTextures(string[] paths, System.Action load)
+    {
+        try
+        {
+            foreach (var path in paths)
+            {
+                Engine.RegisterResource(path, new Texture2D(1, 1) { name = path });
+            }
+            load();
+        }
+        finally
+        {
+            foreach (var path in paths)
+            {
+                Engine.RegisterResource(path, null);
+            }
+        }
+    }
+
+    static string TextureOf(string name)
+    {
+        return GameObject.Find(name).GetComponent<Renderer>().material.mainTexture?.name;
     }
 
     [Fact]
@@ -231,80 +284,137 @@ public class MatchTests
         Assert.Contains("ResultHolder (active)", game.Execute("show ResultHolder"));
 
         Run(game, "key Escape", "wait 1", "call PauseMenu QuitMatch", "wait 3");
+        Assert.Contains("Ad shown: video", Debug.Lines);
         Assert.Contains("Scene: Menu", game.Execute("show"));
         Assert.Equal(0, GM.instance.Settings.AllTimeLost);
     }
 
-    static GameHost League(string play)
+    // A new league (or cup) from the single-player hub, one size step from 20 teams (8 for a cup) unless null; its first match kicked off.
+    static GameHost NewCompetition(string kind = "League", string size = "Next")
     {
         var game = TestHost.AtRootMenu();
-        Run(game, Menu + "GoToSinglePlayerHub", "wait 2", Menu + "ShowLeague", "wait 2", Menu + "ShowNewLeague", "wait 2",
-            Menu + "CreateNewLeague", "wait 2", Menu + play, "wait 3");
-        CoinToss(game);
+        Run(game, Menu + "GoToSinglePlayerHub", "wait 2", Menu + "Show" + kind, "wait 2", Menu + "ShowNew" + kind, "wait 2");
+        if (size != null)
+        {
+            Run(game, "call " + kind + "Create " + size, "wait 0.1");
+        }
+        Run(game, Menu + "CreateNew" + kind, "wait 2");
+        Play(game, kind);
         return game;
     }
 
-    static GameHost Cup()
+    static void Play(GameHost game, string kind)
     {
-        var game = TestHost.AtRootMenu();
-        Run(game, Menu + "GoToSinglePlayerHub", "wait 2", Menu + "ShowCup", "wait 2", Menu + "ShowNewCup", "wait 2",
-            Menu + "CreateNewCup", "wait 2", Menu + "PlayCupGame", "wait 3");
+        Run(game, Menu + "Play" + kind + "Game", "wait 3");
         CoinToss(game);
-        return game;
     }
 
-    [Fact]
-    public void LeagueMatchSavesTheRoundAndGoesBackToCentral()
+    // Three goals for red, then back to league (or cup) central.
+    static void WinAndGoBack(GameHost game)
     {
-        var game = League("PlayLeagueGame");
-        Assert.Equal(GameMode.SinglePlayerLeague, GM.instance.GameMode);
         for (int i = 0; i < 3; i++)
         {
             Goal(game, "BlueGoalTrigger");
         }
         Assert.Contains("GameOverLeagueText: VICTORY", game.Execute("show"));
-        var league = SaveManager.GetSavedLeague();
-        Assert.True(league.Rounds[0].IsFinished);
-        Assert.False(league.Rounds[1].IsFinished);
-        var mine = league.Rounds[0].Fixtures.Single(f => f.HomeTeamId == league.UserTeamId || f.AwayTeamId == league.UserTeamId);
-        Assert.Equal(3, mine.HomeTeamId == league.UserTeamId ? mine.HomeScore : mine.AwayScore);
-
         Run(game, "wait 1", "call MatchManager GoBackToLeagueCentral", "wait 3");
         Assert.Contains("Scene: Menu", game.Execute("show"));
-        Assert.Equal(MenuScreen.SinglePlayerLeagueCentral, GM.instance.MenuScreen);
+    }
+
+    // The user's result in that round as two digits: his goals, then the opponent's.
+    static int Mine(League league, int round)
+    {
+        var mine = league.Rounds[round].Fixtures.Single(f => f.HomeTeamId == league.UserTeamId || f.AwayTeamId == league.UserTeamId);
+        return mine.HomeTeamId == league.UserTeamId ? mine.HomeScore * 10 + mine.AwayScore : mine.AwayScore * 10 + mine.HomeScore;
+    }
+
+    [Fact]
+    public void LeagueRoundsAreSavedAndTheLastRoundsWinPaysOnce()
+    {
+        // Four teams: three rounds; winning them all wins the league, paid (750) after the last one only.
+        var game = NewCompetition();
+        Assert.Equal(GameMode.SinglePlayerLeague, GM.instance.GameMode);
+        for (int round = 0; round < 3; round++)
+        {
+            if (round > 0)
+            {
+                Play(game, "League");
+            }
+            int coins = GM.instance.Settings.Coins;
+            WinAndGoBack(game);
+            var league = SaveManager.GetSavedLeague();
+            Assert.Equal(3, league.Rounds.Count);
+            Assert.True(league.Rounds[round].IsFinished);
+            Assert.Equal(round == 2, league.Rounds.All(r => r.IsFinished));
+            Assert.Equal(30, Mine(league, round));
+            Assert.Equal(MenuScreen.SinglePlayerLeagueCentral, GM.instance.MenuScreen);
+            Assert.Equal(coins + (round == 2 ? 250 + 750 : 250), GM.instance.Settings.Coins);
+        }
+        Assert.Contains("LeagueCompleteText", game.Execute("show"));
     }
 
     [Fact]
     public void QuittingALeagueMatchCountsAsLostThreeNil()
     {
-        var game = League("PlayLeagueGame");
+        var game = NewCompetition();
         Run(game, "key Escape", "wait 1", "call PauseMenu QuitMatch", "wait 1");
         Assert.Contains("AreYouSureText", game.Execute("show"));
         Run(game, "call PauseMenu QuitYes", "wait 3");
         Assert.Contains("Scene: Menu", game.Execute("show"));
         var league = SaveManager.GetSavedLeague();
-        var mine = league.Rounds[0].Fixtures.Single(f => f.HomeTeamId == league.UserTeamId || f.AwayTeamId == league.UserTeamId);
         Assert.True(league.Rounds[0].IsFinished);
-        Assert.Equal(0, mine.HomeTeamId == league.UserTeamId ? mine.HomeScore : mine.AwayScore);
-        Assert.Equal(3, mine.HomeTeamId == league.UserTeamId ? mine.AwayScore : mine.HomeScore);
+        Assert.Equal(3, Mine(league, 0));
     }
 
     [Fact]
-    public void CupMatchMovesTheWinnersOn()
+    public void CupWinnersMoveOnTheFinalPaysAndAnEliminatedUsersCupIsPlayedOut()
     {
-        var game = Cup();
+        // Four teams: the semi-final's winners meet in the final; winning it pays 500 on top of the match.
+        var game = NewCompetition("Cup", "Previous");
         Assert.Equal(GameMode.SinglePlayerCup, GM.instance.GameMode);
+        int coins = GM.instance.Settings.Coins;
+        WinAndGoBack(game);
+        Assert.Equal(MenuScreen.SinglePlayerCupCentral, GM.instance.MenuScreen);
+        var cup = SaveManager.GetSavedCup();
+        Assert.Equal(2, cup.Rounds.Count);
+        Assert.True(cup.Rounds[0].IsFinished);
+        var final = cup.Rounds[1].Fixtures.Single();
+        Assert.Contains(cup.UserTeamId, new[] { final.HomeTeamId, final.AwayTeamId });
+        Assert.Contains(cup.Rounds[0].Fixtures.Select(f => f.WinningTeam()), id => id == final.HomeTeamId + final.AwayTeamId - cup.UserTeamId);
+        Assert.False(final.MatchFinished);
+        Assert.Equal(coins + 250, GM.instance.Settings.Coins);
+        // Played away, the user's red side still wears his own kit.
+        if (final.HomeTeamId == cup.UserTeamId)
+        {
+            final.HomeTeamId = final.AwayTeamId;
+            final.AwayTeamId = cup.UserTeamId;
+            SaveManager.SaveCup(cup);
+        }
+        string kit = "Jerseys/" + GM.instance.Countries.GetCountryWithId(cup.UserTeamId).countryCode;
+        WithTextures(new[] { kit, kit + "_alt" }, () => Play(game, "Cup"));
+        Assert.StartsWith(kit, TextureOf("red_player1"));
+        WinAndGoBack(game);
+        Assert.Equal(cup.UserTeamId, SaveManager.GetSavedCup().Rounds[1].Fixtures[0].WinningTeam());
+        Assert.Equal(coins + 250 + 250 + 500, GM.instance.Settings.Coins);
+
+        // Eight teams, lost in the quarter-final: the semi-finals and the final are simulated.
+        game = NewCompetition("Cup", null);
+        coins = GM.instance.Settings.Coins;
         for (int i = 0; i < 3; i++)
         {
-            Goal(game, "BlueGoalTrigger");
+            Goal(game, "RedGoalTrigger");
         }
-        var cup = SaveManager.GetSavedCup();
-        Assert.True(cup.Rounds[0].IsFinished);
-        var next = cup.Rounds[1].Fixtures;
-        Assert.Contains(next, f => f.HomeTeamId == cup.UserTeamId || f.AwayTeamId == cup.UserTeamId);
-        Assert.All(next, f => Assert.True(f.HomeTeamId != 0 && f.AwayTeamId != 0));
-        Run(game, "wait 1", "call MatchManager GoBackToLeagueCentral", "wait 3");
-        Assert.Equal(MenuScreen.SinglePlayerCupCentral, GM.instance.MenuScreen);
+        Assert.Contains("GameOverLeagueText: ELIMINATED", game.Execute("show"));
+        cup = SaveManager.GetSavedCup();
+        Assert.Equal(3, cup.Rounds.Count);
+        Assert.All(cup.Rounds, r => Assert.True(r.IsFinished));
+        for (int round = 1; round < 3; round++)
+        {
+            var winners = cup.Rounds[round - 1].Fixtures.Select(f => f.WinningTeam()).ToList();
+            Assert.Equal(winners, cup.Rounds[round].Fixtures.SelectMany(f => new[] { f.HomeTeamId, f.AwayTeamId }));
+        }
+        Assert.DoesNotContain(cup.UserTeamId, cup.Rounds[2].Fixtures.SelectMany(f => new[] { f.HomeTeamId, f.AwayTeamId }));
+        Assert.Equal(coins + 50, GM.instance.Settings.Coins);
     }
 
     [Fact]
