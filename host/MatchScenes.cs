@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -97,11 +98,11 @@ static partial class Scenes
         ball.AddComponent<SphereCollider>();
         ball.AddComponent<BallScript>();
 
-        MatchTrigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
-        MatchTrigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
-        MatchTrigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
-        MatchTrigger("BlueMissedChanceTrigger", 9.5f).AddComponent<MissedChanceScript>();
-        MatchTrigger("RedMissedChanceTrigger", -9.5f).AddComponent<MissedChanceScript>();
+        Trigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
+        Trigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
+        Trigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
+        Trigger("BlueMissedChanceTrigger", 9.5f).AddComponent<MissedChanceScript>();
+        Trigger("RedMissedChanceTrigger", -9.5f).AddComponent<MissedChanceScript>();
 
         Obj("AppearanceManager").AddComponent<AppearanceManager>();
         Obj("HomeAwayJerseyManager").AddComponent<HomeAwayJerseyManager>();
@@ -145,8 +146,8 @@ static partial class Scenes
         m.QualityText = Text("GameSpeedText", canvas);
         m.SceneFadeInHole = fadeIn;
         m.SceneFadeOutHole = fadeOut;
-        m.RedPlayerHighlight = MatchHighlight("RedPlayerHighlight");
-        m.BluePlayerHighlight = MatchHighlight("BluePlayerHighlight");
+        m.RedPlayerHighlight = Highlight("RedPlayerHighlight");
+        m.BluePlayerHighlight = Highlight("BluePlayerHighlight");
 
         m.GoalScoredPanel = Obj("GoalScoredPanel", canvas);
         m.GoalScoredImage = Img("GoalScoredImage", m.GoalScoredPanel);
@@ -156,12 +157,17 @@ static partial class Scenes
 
         m.GameOverPanel = Obj("GameOverPanel", canvas);
         m.GameOverText = Text("GameOverText", m.GameOverPanel);
-        m.GameOverPanelHandler = MatchHandler("GameOverPanelHandler", m.GameOverPanel, "RestartButton", "QuitButton");
+        m.GameOverPanelHandler = ButtonMenu("GameOverPanelHandler", m.GameOverPanel, "RestartButton", "QuitButton");
         m.GameOverLeaguePanel = Obj("GameOverLeaguePanel", canvas);
         m.GameOverLeagueText = Text("GameOverLeagueText", m.GameOverLeaguePanel);
-        m.LeagueMatchFinishedPanelHandler = MatchHandler("LeagueMatchFinishedPanelHandler", m.GameOverLeaguePanel, "ContinueButton");
+        m.LeagueMatchFinishedPanelHandler = ButtonMenu("LeagueMatchFinishedPanelHandler", m.GameOverLeaguePanel, "ContinueButton");
 
-        // The pause menu: pause, resume, settings (sound toggles, game speed), quit with its league/cup question.
+        BuildPauseMenu(canvas, results, fadeOut);
+    }
+
+    // The pause menu: pause, resume, settings (sound toggles, game speed), quit with its league/cup question.
+    static void BuildPauseMenu(GameObject canvas, GameObject results, CircleHole fadeOut)
+    {
         var background = Obj("PauseMenuBackground", canvas);
         var pausePanel = Obj("PausePanel", background);
         var settingsPanel = Obj("PauseSettingsPanel", background);
@@ -183,9 +189,9 @@ static partial class Scenes
         pause.PauseMenuBackground = background;
         pause.ResultHolder = results;
         pause.SceneFadeOutHole = fadeOut;
-        pause.PauseMenu = MatchHandler("PauseMenuHandler", pausePanel, "ResumeButton", "SettingsButton", "QuitMatchButton");
-        pause.SettingsPanel = MatchHandler("PauseSettingsHandler", settingsPanel, "CloseSettingsButton");
-        pause.AreYouSurePanel = MatchHandler("AreYouSureHandler", sure, "YesButton", "NoButton");
+        pause.PauseMenu = ButtonMenu("PauseMenuHandler", pausePanel, "ResumeButton", "SettingsButton", "QuitMatchButton");
+        pause.SettingsPanel = ButtonMenu("PauseSettingsHandler", settingsPanel, "CloseSettingsButton");
+        pause.AreYouSurePanel = ButtonMenu("AreYouSureHandler", sure, "YesButton", "NoButton");
     }
 
     static Camera MatchPreset(string name, Vector3 position, float pitch, bool orthographic)
@@ -199,7 +205,7 @@ static partial class Scenes
         return camera;
     }
 
-    static GameObject MatchTrigger(string name, float z)
+    static GameObject Trigger(string name, float z)
     {
         var trigger = Obj(name);
         trigger.transform.position = new Vector3(0f, 0.5f, z);
@@ -207,7 +213,7 @@ static partial class Scenes
         return trigger;
     }
 
-    static GameObject MatchHighlight(string name)
+    static GameObject Highlight(string name)
     {
         var highlight = Obj(name);
         Img(name + "Timer", highlight);
@@ -215,17 +221,9 @@ static partial class Scenes
         return highlight;
     }
 
-    static MainMenuHandlers MatchHandler(string name, GameObject panel, params string[] buttons)
+    // A menu of buttons labelled after their names, fading with their panel.
+    static MainMenuHandlers ButtonMenu(string name, GameObject panel, params string[] buttons)
     {
-        var handler = Obj(name).AddComponent<MainMenuHandlers>();
-        handler.Panel = panel;
-        handler.Items = new List<GameObject>();
-        foreach (var button in buttons)
-        {
-            var item = Btn(button, panel, button.Replace("Button", "").ToUpper()).gameObject;
-            item.AddComponent<ButtonTextStandardMenuItemAlpha>();
-            handler.Items.Add(item);
-        }
-        return handler;
+        return Handle<MainMenuHandlers>(name, null, panel, buttons.Select(b => MenuBtn(b, panel, b.Replace("Button", "").ToUpper())).ToArray());
     }
 }

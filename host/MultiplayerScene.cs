@@ -26,9 +26,9 @@ static partial class Scenes
         coinCamera.transform.position = new Vector3(0f, 50f, -3f);
         Obj("50Cent", coinCamera).transform.position = new Vector3(0f, 50f, 0f);
 
-        MpTrigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
-        MpTrigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
-        MpTrigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
+        Trigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
+        Trigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
+        Trigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
 
         var ball = Obj("Ball");
         ball.tag = "Ball";
@@ -70,66 +70,16 @@ static partial class Scenes
         Btn("RestartButton", m.GameOverPanel, "RESTART");
         Btn("QuitButton", m.GameOverPanel, "QUIT");
         m.GameOverPanel.SetActive(false);
-        m.RedPlayerHighlight = MpHighlight("RedPlayerHighlight");
-        m.BluePlayerHighlight = MpHighlight("BluePlayerHighlight");
+        m.RedPlayerHighlight = Highlight("RedPlayerHighlight");
+        m.BluePlayerHighlight = Highlight("BluePlayerHighlight");
         m.SceneFadeOutHole = fade;
 
         var ping = Obj("PingCounter").AddComponent<PingCounter>();
         ping.PingText = Text("PingText", canvas);
         ping.PingText.gameObject.SetActive(false);
 
-        MpPause(canvas, results, fade);
-    }
-
-    static void MpPause(GameObject canvas, GameObject results, CircleHole fade)
-    {
         Btn("PauseButton", canvas, "II");
-        var background = Obj("PauseMenuBackground", canvas);
-        var pausePanel = Obj("PausePanel", background);
-        var settingsPanel = Obj("PauseSettingsPanel", background);
-        foreach (var key in new[] { "Music", "SoundEffects" })
-        {
-            var toggle = Tgl(key + "Toggle", settingsPanel);
-            toggle.gameObject.AddComponent<SettingsToggle>().Key = key;
-            Text(key + "Label", toggle.gameObject, key.ToUpper());
-        }
-        var pause = Obj("PauseMenu").AddComponent<PauseMenuScript>();
-        pause.PauseMenuBackground = background;
-        pause.ResultHolder = results;
-        pause.SceneFadeOutHole = fade;
-        pause.PauseMenu = MpMenu("PauseMenuHandler", pausePanel, "ResumeButton", "RESUME", "SettingsButton", "SETTINGS", "QuitMatchButton", "QUIT");
-        pause.SettingsPanel = MpMenu("PauseSettingsHandler", settingsPanel, "CloseSettingsButton", "CLOSE");
-    }
-
-    // A menu of buttons given as name, label pairs.
-    static MainMenuHandlers MpMenu(string name, GameObject panel, params string[] buttons)
-    {
-        var handler = Obj(name).AddComponent<MainMenuHandlers>();
-        handler.Panel = panel;
-        handler.Items = new List<GameObject>();
-        for (int i = 0; i < buttons.Length; i += 2)
-        {
-            var item = Btn(buttons[i], panel, buttons[i + 1]).gameObject;
-            item.AddComponent<ButtonTextStandardMenuItemAlpha>();
-            handler.Items.Add(item);
-        }
-        return handler;
-    }
-
-    static GameObject MpTrigger(string name, float z)
-    {
-        var trigger = Obj(name);
-        trigger.transform.position = new Vector3(0f, 0.5f, z);
-        trigger.AddComponent<BoxCollider>().isTrigger = true;
-        return trigger;
-    }
-
-    static GameObject MpHighlight(string name)
-    {
-        var highlight = Obj(name);
-        Img(name + "Ring", highlight);
-        highlight.SetActive(false);
-        return highlight;
+        BuildPauseMenu(canvas, results, fade);
     }
 
     public static void RegisterMultiplayerPrefabs()
