@@ -43,7 +43,9 @@ static partial class Scenes
         }
     }
 
-    static void MatchTeam(GameObject root, string colour, Vector3[] positions, float side)
+    // A team's players and goalkeeper at red's positions (side 1) or turned half around (side -1);
+    // equip adds what each scene's players carry besides.
+    static void Team(GameObject root, string colour, Vector3[] positions, float side, System.Action<GameObject, bool> equip)
     {
         for (int i = 0; i <= positions.Length; i++)
         {
@@ -53,22 +55,34 @@ static partial class Scenes
             player.transform.position = new Vector3(position.x * side, position.y, position.z * side);
             player.tag = colour + "_team";
             player.AddComponent<MeshRenderer>();
-            var body = player.AddComponent<Rigidbody>();
+            player.AddComponent<Rigidbody>();
             if (keeper)
             {
-                body.isKinematic = true;
                 player.AddComponent<BoxCollider>();
             }
             else
             {
+                player.AddComponent<CapsuleCollider>();
+                player.AddComponent<ConstantForce>();
+            }
+            equip(player, keeper);
+        }
+    }
+
+    static void MatchTeam(GameObject root, string colour, Vector3[] positions, float side)
+    {
+        Team(root, colour, positions, side, (player, keeper) =>
+        {
+            var body = player.GetComponent<Rigidbody>();
+            body.isKinematic = keeper;
+            if (!keeper)
+            {
                 body.mass = 10f;
                 body.drag = 10f;
-                player.AddComponent<CapsuleCollider>();
                 player.AddComponent<BoxCollider>().isTrigger = true;
-                player.AddComponent<ConstantForce>();
                 player.AddComponent<PlayerScript>();
             }
-        }
+        });
     }
 
     static void BuildMatch(bool splitScreen)

@@ -103,27 +103,17 @@ static partial class Scenes
     static void MpTeam(GameObject root, string colour, Vector3[] positions, float side)
     {
         root.AddComponent<PhotonView>();
-        for (int i = 0; i <= positions.Length; i++)
+        Team(root, colour, positions, side, (player, keeper) =>
         {
-            bool keeper = i == positions.Length;
-            var player = Obj(keeper ? "goalkeeper_" + colour : string.Format("{0}_player{1}", colour, i + 1), root);
-            var position = keeper ? new Vector3(0f, 0.5f, -9f) : positions[i];
-            player.transform.position = new Vector3(position.x * side, position.y, position.z * side);
-            player.tag = colour + "_team";
-            player.AddComponent<Renderer>();
-            player.AddComponent<Rigidbody>();
             player.AddComponent<PhotonView>();
             if (keeper)
             {
-                player.AddComponent<BoxCollider>();
                 player.AddComponent<GoalkeeperScriptMultiplayer>();
             }
             else
             {
-                player.AddComponent<CapsuleCollider>();
-                player.AddComponent<ConstantForce>();
                 player.AddComponent<PlayerScriptMultiplayer>();
             }
-        }
+        });
     }
 }
