@@ -353,14 +353,15 @@ public class GameHost
         Step();
     }
 
-    // The screen as text: the scene, then `Name: text` for every active object with a text, in hierarchy order.
+    // The screen as text: the scene, then `Name: text` for every active object with a visible text
+    // (not faded out to a transparent colour), in hierarchy order.
     static string ShowScreen()
     {
         var lines = new List<string> { "Scene: " + SceneManager.GetActiveScene().name };
         foreach (GameObject go in Hierarchy())
         {
             Text text = go.GetComponent<Text>();
-            if (go.activeInHierarchy && text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+            if (go.activeInHierarchy && text != null && text.enabled && text.color.a > 0f && !string.IsNullOrEmpty(text.text))
             {
                 lines.Add(go.name + ": " + text.text.Replace("\r", "").Replace("\n", " | "));
             }
