@@ -23,7 +23,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public class SavedGameMetadataUpdate
     {
         public TimeSpan? UpdatedPlayedTime { get; private set; }
-        public string UpdatedDescription { get; private set; }
 
         public class Builder
         {
@@ -35,9 +34,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
                 return this;
             }
 
+            // Nothing reads a saved game's description back, so it is not kept.
             public Builder WithUpdatedDescription(string description)
             {
-                _update.UpdatedDescription = description;
                 return this;
             }
 
@@ -61,7 +60,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
     internal class StoredGame : ISavedGameMetadata
     {
         public string Filename { get; set; }
-        public string Description { get; set; }
         public double PlayedMinutes { get; set; }
         public byte[] Data { get; set; } = new byte[0];
 
@@ -123,7 +121,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
             {
                 game.PlayedMinutes = updateForMetadata.UpdatedPlayedTime.Value.TotalMinutes;
             }
-            game.Description = updateForMetadata.UpdatedDescription ?? game.Description;
             _platform.Store.Games[game.Filename] = game;
             _platform.SaveStore();
             callback(SavedGameRequestStatus.Success, game);

@@ -213,13 +213,12 @@ public static class PhotonNetwork
 
     internal static void SendRpc(PhotonView view, string method, PhotonTargets target, object[] args)
     {
-        bool local = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || (target == PhotonTargets.MasterClient && isMasterClient);
-        bool remote = (target != PhotonTargets.MasterClient || !isMasterClient) && OpponentInRoom;
+        bool remote = OpponentInRoom;
         if (remote)
         {
             SentToOthers.Add(string.Format("{0}.{1}({2})", view.gameObject.name, method, string.Join(", ", args.Select(a => Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture)))));
         }
-        if (local && !Invoke(view.gameObject, method, args, true))
+        if (target == PhotonTargets.All && !Invoke(view.gameObject, method, args, true))
         {
             Debug.LogError(string.Format("PhotonView.RPC: no [PunRPC] {0} on {1}", method, view.gameObject.name));
         }

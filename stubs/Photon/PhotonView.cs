@@ -45,10 +45,7 @@ public class PhotonPlayer
 public enum PhotonTargets
 {
     All,
-    Others,
-    MasterClient,
-    AllBuffered,
-    OthersBuffered
+    Others
 }
 
 public class PhotonStream

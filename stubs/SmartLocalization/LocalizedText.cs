@@ -12,10 +12,7 @@ namespace SmartLocalization.Editor
 
         void Start()
         {
-            if (enabled)
-            {
-                OnChangeLanguage(LanguageManager.Instance);
-            }
+            OnChangeLanguage(LanguageManager.Instance);
         }
 
         void OnEnable()
@@ -35,11 +32,6 @@ namespace SmartLocalization.Editor
 
         void OnChangeLanguage(LanguageManager manager)
         {
-            // Skips a label destroyed with its scene while still subscribed.
-            if (this == null)
-            {
-                return;
-            }
             var text = GetComponent<Text>();
             if (text != null)
             {

@@ -4,17 +4,12 @@ using System.Linq;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult
-    {
-        Ok
-    }
-
     public static class Analytics
     {
         // Stand-in only: every event sent so far, as "Name" or "Name key=value, ...".
         public static readonly List<string> Events = new List<string>();
 
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             string line = customEventName;
             if (eventData != null && eventData.Count > 0)
@@ -22,7 +17,6 @@ namespace UnityEngine.Analytics
                 line += " " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value));
             }
             Events.Add(line);
-            return AnalyticsResult.Ok;
         }
     }
 }

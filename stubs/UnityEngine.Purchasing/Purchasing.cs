@@ -90,11 +90,7 @@ namespace UnityEngine.Purchasing
         public Product purchasedProduct { get; internal set; }
     }
 
-    public interface IPurchasingModule
-    {
-    }
-
-    public class StandardPurchasingModule : IPurchasingModule
+    public class StandardPurchasingModule
     {
         public static StandardPurchasingModule Instance()
         {
@@ -106,7 +102,7 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module)
         {
             return new ConfigurationBuilder();
         }
@@ -134,18 +130,14 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
     }
 
-    public interface IStoreExtension
-    {
-    }
-
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
     public static class UnityPurchasing
@@ -178,10 +170,9 @@ namespace UnityEngine.Purchasing
         internal StandInStore(IStoreListener listener)
         {
             _listener = listener;
-            products = new ProductCollection();
         }
 
-        public ProductCollection products { get; private set; }
+        public ProductCollection products { get; } = new ProductCollection();
 
         // Stand-in only (tests): the next purchase of this product is paid.
         public static void MarkPaid(string productId)
@@ -200,7 +191,7 @@ namespace UnityEngine.Purchasing
             _listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
         }
 
-        public T GetExtension<T>() where T : IStoreExtension
+        public T GetExtension<T>()
         {
             return (T)(object)this;
         }

@@ -43,10 +43,8 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool isKinematic;
         public bool useGravity = true;
 
@@ -54,8 +52,6 @@ namespace UnityEngine
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void MovePosition(Vector3 p) => transform.position = p;
-
-        public void AddForce(Vector3 force) => velocity += force / mass * Time.fixedDeltaTime;
     }
 
     public sealed class ConstantForce : Behaviour
@@ -71,21 +67,14 @@ namespace UnityEngine
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
     }
 
     public sealed class SphereCollider : Collider
     {
-        public Vector3 center;
-        public float radius = 0.5f;
     }
 
     public sealed class CapsuleCollider : Collider
     {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
     }
 
     // Stand-in: the host builds one for OnCollisionEnter messages (new Collision(otherObject)).
@@ -94,23 +83,14 @@ namespace UnityEngine
         public Collision(GameObject other)
         {
             gameObject = other;
-            collider = other.GetComponent<Collider>();
-            rigidbody = other.GetComponent<Rigidbody>();
-            relativeVelocity = rigidbody != null ? rigidbody.velocity : Vector3.zero;
         }
 
         public GameObject gameObject { get; }
-        public Collider collider { get; }
-        public Rigidbody rigidbody { get; }
-        public Transform transform => gameObject.transform;
-        public Vector3 relativeVelocity { get; }
     }
 
     public struct RaycastHit
     {
-        public Collider collider { get; set; }
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
+        public Collider collider { get; }
     }
 
     // No physics world: a ray hits nothing.
@@ -123,55 +103,39 @@ namespace UnityEngine
         }
     }
 
-    public class Material : Object
+    // A renderer's own material (Renderer.material): its textures by property name.
+    public sealed class Material : Object
     {
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        readonly Dictionary<string, Texture> textures;
+        internal readonly Renderer owner;
 
-        public Material()
+        // A new material for that renderer, with the textures of source if there is one.
+        internal Material(Renderer owner, Material source)
         {
+            this.owner = owner;
+            textures = source == null ? new Dictionary<string, Texture>() : new Dictionary<string, Texture>(source.textures);
         }
 
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-            textures = new Dictionary<string, Texture>(source.textures);
-        }
-
-        public Color color = Color.white;
-
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Texture mainTexture => textures.TryGetValue("_MainTex", out Texture t) ? t : null;
 
         public void SetTexture(string propertyName, Texture value) => textures[propertyName] = value;
-
-        public Texture GetTexture(string propertyName) => textures.TryGetValue(propertyName, out Texture t) ? t : null;
-
-        internal Renderer owner;
     }
 
     public class Renderer : Component
     {
         Material instance;
 
-        public bool enabled = true;
-        public Material sharedMaterial;
-
-        // Like Unity: the first use gives this renderer its own copy of the shared material.
+        // Like Unity, each renderer has its own material: one that Instantiate copied from another renderer is
+        // copied again on first use.
         public Material material
         {
             get
             {
                 if (instance == null || instance.owner != this)
                 {
-                    instance = new Material(sharedMaterial ?? instance ?? new Material()) { owner = this };
-                    sharedMaterial = instance;
+                    instance = new Material(this, instance);
                 }
                 return instance;
-            }
-            set
-            {
-                instance = value;
-                sharedMaterial = value;
             }
         }
     }
@@ -187,13 +151,12 @@ namespace UnityEngine
 
     public sealed class SkinnedMeshRenderer : Renderer
     {
-        readonly Dictionary<int, float> weights = new Dictionary<int, float>();
-
         public Mesh sharedMesh;
 
-        public void SetBlendShapeWeight(int index, float value) => weights[index] = value;
-
-        public float GetBlendShapeWeight(int index) => weights.TryGetValue(index, out float w) ? w : 0f;
+        // Nothing is drawn here, so the weight changes nothing.
+        public void SetBlendShapeWeight(int index, float value)
+        {
+        }
     }
 
     public sealed class AudioClip : Object
@@ -208,9 +171,7 @@ namespace UnityEngine
         float startedAt;
 
         public AudioClip clip;
-        public float volume = 1f;
         public bool loop;
-        public bool mute;
         public float pitch = 1f;
 
         public bool isPlaying => playing && (loop || clip == null || clip.length <= 0f || Time.unscaledTime - startedAt < clip.length);
@@ -225,8 +186,6 @@ namespace UnityEngine
         }
 
         public void Stop() => playing = false;
-
-        public void Pause() => playing = false;
 
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) => LastOneShot = oneShot;
     }

@@ -17,14 +17,14 @@ namespace UnityEngine
         static IEnumerable<FieldInfo> Fields(Type t) => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)));
 
-        public static string ToJson(object obj, bool prettyPrint = false)
+        public static string ToJson(object obj)
         {
             if (obj == null)
             {
                 return "";
             }
             using var stream = new MemoryStream();
-            using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
+            using (var w = new Utf8JsonWriter(stream))
             {
                 Write(w, obj, obj.GetType());
             }
@@ -82,25 +82,17 @@ namespace UnityEngine
         static Type ElementType(Type t) =>
             t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
             if (string.IsNullOrEmpty(json))
             {
-                return null;
+                return default;
             }
             using JsonDocument doc = JsonDocument.Parse(json);
-            return Read(doc.RootElement, type, null);
+            return (T)Read(doc.RootElement, typeof(T));
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using JsonDocument doc = JsonDocument.Parse(json);
-            Read(doc.RootElement, objectToOverwrite.GetType(), objectToOverwrite);
-        }
-
-        static object Read(JsonElement e, Type t, object into)
+        static object Read(JsonElement e, Type t)
         {
             if (t == typeof(string))
             {
@@ -120,7 +112,7 @@ namespace UnityEngine
             }
             if (ElementType(t) is Type et)
             {
-                var items = e.ValueKind == JsonValueKind.Array ? e.EnumerateArray().Select(x => Read(x, et, null)).ToList() : new List<object>();
+                var items = e.ValueKind == JsonValueKind.Array ? e.EnumerateArray().Select(x => Read(x, et)).ToList() : new List<object>();
                 IList list = t.IsArray ? Array.CreateInstance(et, items.Count) : (IList)Activator.CreateInstance(t);
                 for (int i = 0; i < items.Count; i++)
                 {
@@ -135,14 +127,14 @@ namespace UnityEngine
                 }
                 return list;
             }
-            object obj = into ?? Activator.CreateInstance(t, true);
+            object obj = Activator.CreateInstance(t, true);
             if (e.ValueKind == JsonValueKind.Object)
             {
                 foreach (FieldInfo f in Fields(t))
                 {
                     if (e.TryGetProperty(f.Name, out JsonElement p))
                     {
-                        f.SetValue(obj, Read(p, f.FieldType, null));
+                        f.SetValue(obj, Read(p, f.FieldType));
                     }
                 }
             }
@@ -151,13 +143,11 @@ namespace UnityEngine
     }
 
     // Kept in PlayerPrefs.json under Application.persistentDataPath: written on Save, on every Set and delete; read
-    // on first use after Engine.Reset or a change of persistentDataPath.
+    // on first use after Engine.Reset or a change of persistentDataPath. The game keeps strings only.
     public static class PlayerPrefs
     {
         class Store
         {
-            public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -181,38 +171,19 @@ namespace UnityEngine
 
         internal static void Reload() => store = null;
 
-        public static int GetInt(string key, int defaultValue = 0) => Data.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.Floats.TryGetValue(key, out float v) ? v : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") => Data.Strings.TryGetValue(key, out string v) ? v : defaultValue;
 
-        public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
-
-        public static void SetInt(string key, int value)
-        {
-            Remove(key);
-            Data.Ints[key] = value;
-            Save();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            Data.Floats[key] = value;
-            Save();
-        }
+        public static bool HasKey(string key) => Data.Strings.ContainsKey(key);
 
         public static void SetString(string key, string value)
         {
-            Remove(key);
             Data.Strings[key] = value;
             Save();
         }
 
         public static void DeleteKey(string key)
         {
-            Remove(key);
+            Data.Strings.Remove(key);
             Save();
         }
 
@@ -221,13 +192,6 @@ namespace UnityEngine
             store = new Store();
             loadedFrom = File_;
             Save();
-        }
-
-        static void Remove(string key)
-        {
-            Data.Ints.Remove(key);
-            Data.Floats.Remove(key);
-            Data.Strings.Remove(key);
         }
 
         public static void Save()

@@ -28,7 +28,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static List<Component> pendingAwake = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
+        static readonly List<Object> destroys = new List<Object>();
         static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
         static int assetMode;
         static int deferDepth;
@@ -86,8 +86,6 @@ namespace UnityEngine
             coroutines.Clear();
             destroys.Clear();
             loads.Clear();
-            assetMode = 0;
-            deferDepth = 0;
             activeScene = "";
             QuitRequested = false;
             Time.Reset();
@@ -95,15 +93,6 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             QualitySettings.level = QualitySettings.DefaultLevel;
             Debug.Lines.Clear();
-        }
-
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Round(seconds / FrameTime);
-            for (int i = 0; i < frames; i++)
-            {
-                Step();
-            }
         }
 
         public static void Step()
@@ -134,13 +123,11 @@ namespace UnityEngine
             ForEachLive(b => Call(b, Update), true);
             RunCoroutines();
             ForEachLive(b => Call(b, LateUpdate), true);
-            foreach (var d in destroys.ToArray())
+            Object[] due = destroys.ToArray();
+            destroys.Clear();
+            foreach (Object d in due)
             {
-                if (d.time <= Time.time + 1e-4f)
-                {
-                    destroys.Remove(d);
-                    DestroyNow(d.obj);
-                }
+                DestroyNow(d);
             }
             objects.RemoveAll(o => o.destroyed);
             Input.EndFrame();
@@ -182,13 +169,7 @@ namespace UnityEngine
                     rb.velocity += cf.force / rb.mass * dt;
                 }
                 rb.velocity *= Mathf.Max(0f, 1f - rb.drag * dt);
-                rb.angularVelocity *= Mathf.Max(0f, 1f - rb.angularDrag * dt);
                 rb.transform.position += rb.velocity * dt;
-                float w = rb.angularVelocity.magnitude;
-                if (w > 0f)
-                {
-                    rb.transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, rb.angularVelocity) * rb.transform.rotation;
-                }
             }
         }
 
@@ -235,16 +216,9 @@ namespace UnityEngine
                 return rt;
             }
             go.components.Add(c);
-            if (!go.isAsset)
+            if (!go.isAsset && (deferDepth > 0 || go.activeInHierarchy))
             {
-                if (deferDepth > 0)
-                {
-                    pendingAwake.Add(c);
-                }
-                else if (go.activeInHierarchy)
-                {
-                    Wake(c);
-                }
+                WakeOrDefer(c);
             }
             return c;
         }
@@ -253,9 +227,7 @@ namespace UnityEngine
         static void ReplaceTransform(GameObject go, RectTransform rt)
         {
             Transform old = go.transform;
-            rt.localPos = old.localPos;
-            rt.localRot = old.localRot;
-            rt.localScl = old.localScl;
+            rt.CopyLocal(old);
             rt.parentT = old.parentT;
             if (old.parentT != null)
             {
@@ -272,6 +244,19 @@ namespace UnityEngine
             old.destroyed = true;
         }
 
+        // Awake now, or (inside a scene builder or Instantiate) once that has finished.
+        static void WakeOrDefer(Component c)
+        {
+            if (deferDepth > 0)
+            {
+                pendingAwake.Add(c);
+            }
+            else
+            {
+                Wake(c);
+            }
+        }
+
         static void Wake(Component c)
         {
             if (c.awoken || c.destroyed)
@@ -279,17 +264,20 @@ namespace UnityEngine
                 return;
             }
             c.awoken = true;
-            if (c is MonoBehaviour)
+            Call(c, Awake);
+            if (c is Behaviour b && b.enabledFlag && b.gameObject.activeInHierarchy)
             {
-                Call(c, Awake);
+                SetEnableCalled(b, true);
             }
-            if (c is Behaviour b && b.enabledFlag && !b.destroyed && !b.enableCalled && b.gameObject.activeInHierarchy)
+        }
+
+        // OnEnable or OnDisable when the state the component's scripts last saw changes.
+        static void SetEnableCalled(Component c, bool value)
+        {
+            if (c.enableCalled != value)
             {
-                b.enableCalled = true;
-                if (b is MonoBehaviour)
-                {
-                    Call(b, OnEnable);
-                }
+                c.enableCalled = value;
+                Call(c, value ? OnEnable : OnDisable);
             }
         }
 
@@ -341,31 +329,16 @@ namespace UnityEngine
                 {
                     if (!c.awoken)
                     {
-                        if (deferDepth > 0)
-                        {
-                            if (!pendingAwake.Contains(c))
-                            {
-                                pendingAwake.Add(c);
-                            }
-                        }
-                        else
-                        {
-                            Wake(c);
-                        }
+                        WakeOrDefer(c);
                     }
-                    else if (c is Behaviour b && b.enabledFlag && !b.enableCalled)
+                    else if (c is Behaviour b && b.enabledFlag)
                     {
-                        b.enableCalled = true;
-                        Call(b, OnEnable);
+                        SetEnableCalled(b, true);
                     }
                 }
                 else
                 {
-                    if (c.enableCalled)
-                    {
-                        c.enableCalled = false;
-                        Call(c, OnDisable);
-                    }
+                    SetEnableCalled(c, false);
                     if (c is MonoBehaviour mb)
                     {
                         StopCoroutines(mb, co => true);
@@ -392,26 +365,23 @@ namespace UnityEngine
             {
                 return;
             }
-            if (value != b.enableCalled)
-            {
-                b.enableCalled = value;
-                Call(b, value ? OnEnable : OnDisable);
-            }
+            SetEnableCalled(b, value);
         }
 
         // ---- destroy ----
 
-        internal static void Destroy(Object obj, float t)
+        // Carried out at the end of the frame.
+        internal static void Destroy(Object obj)
         {
             if (obj == null)
             {
                 return;
             }
-            if (t <= 0f && obj is GameObject go)
+            if (obj is GameObject go)
             {
                 go.destroyPending = true;
             }
-            destroys.Add((obj, t <= 0f ? float.MinValue : Time.time + t));
+            destroys.Add(obj);
         }
 
         static void DestroyNow(Object obj)
@@ -456,11 +426,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (c.enableCalled)
-            {
-                c.enableCalled = false;
-                Call(c, OnDisable);
-            }
+            SetEnableCalled(c, false);
             if (c.awoken)
             {
                 Call(c, OnDestroy);
@@ -472,32 +438,21 @@ namespace UnityEngine
 
         // Deep copy of the tree: components with their public and private fields; references to objects inside the
         // tree point at the copies (also inside List<>, arrays and [Serializable] classes); then Awake on the copies.
-        internal static T Instantiate<T>(T original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
-            where T : Object
+        internal static GameObject Instantiate(GameObject original, Vector3? position, Quaternion? rotation)
         {
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                var copy = (T)MemberwiseCloneMethod.Invoke(original, null);
-                copy.destroyed = false;
-                return copy;
-            }
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            GameObject root;
             deferDepth++;
             try
             {
-                GameObject root = CloneTree(src, map);
-                root.name = src.name + "(Clone)";
+                root = CloneTree(original, map);
+                root.name = original.name + "(Clone)";
                 foreach (var pair in map.ToArray())
                 {
                     if (pair.Key is Component from && !(from is Transform && !(from is RectTransform)))
                     {
                         CopyFields(from, pair.Value, map);
                     }
-                }
-                if (parent != null)
-                {
-                    root.transform.SetParent(parent, worldStays);
                 }
                 if (position.HasValue)
                 {
@@ -513,22 +468,20 @@ namespace UnityEngine
             {
                 FlushAwake();
             }
-            return (T)map[original];
+            return root;
         }
 
         static readonly MethodInfo MemberwiseCloneMethod = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, activeFlag = src.activeFlag };
+            var go = new GameObject(src.name) { tag = src.tag, activeFlag = src.activeFlag };
             map[src] = go;
             if (src.transform is RectTransform)
             {
                 go.AddComponent<RectTransform>();
             }
-            go.transform.localPos = src.transform.localPos;
-            go.transform.localRot = src.transform.localRot;
-            go.transform.localScl = src.transform.localScl;
+            go.transform.CopyLocal(src.transform);
             map[src.transform] = go.transform;
             foreach (Component c in src.components)
             {
@@ -645,7 +598,7 @@ namespace UnityEngine
                 object result = Invoke(found[which], c, null);
                 if (result is IEnumerator routine && c is MonoBehaviour mb)
                 {
-                    StartCoroutine(mb, routine, null);
+                    StartCoroutine(mb, routine);
                 }
             }
         }
@@ -703,14 +656,14 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
@@ -809,12 +762,12 @@ namespace UnityEngine
 
         // ---- scenes ----
 
+        static Action Builder(string name) => scenes.TryGetValue(name, out Action build) ? build
+            : throw new InvalidOperationException("Scene '" + name + "' is not registered (Engine.RegisterScene).");
+
         internal static AsyncOperation QueueLoad(string name)
         {
-            if (!scenes.ContainsKey(name))
-            {
-                throw new InvalidOperationException("Scene '" + name + "' is not registered (Engine.RegisterScene).");
-            }
+            Builder(name);
             var op = new AsyncOperation { scene = name };
             loads.Add(op);
             return op;
@@ -822,10 +775,7 @@ namespace UnityEngine
 
         static void LoadNow(string name)
         {
-            if (!scenes.TryGetValue(name, out Action build))
-            {
-                throw new InvalidOperationException("Scene '" + name + "' is not registered (Engine.RegisterScene).");
-            }
+            Action build = Builder(name);
             foreach (GameObject go in objects.ToArray())
             {
                 if (!go.destroyed && go.transform.parentT == null && !go.keepOnLoad)
@@ -860,7 +810,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime => Engine.FrameTime;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
@@ -902,8 +851,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int yieldFrame;

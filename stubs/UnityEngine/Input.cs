@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input (fed by the host through the stand-in-only setters), Touch, KeyCode, Screen.
+// Stand-in for the Unity engine: Input (fed by the host through the stand-in-only SetMouse, SetTouches and PressKey), Touch,
+// KeyCode, Screen.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,16 +15,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
-        Backspace,
-        Tab,
-        Return,
-        Escape,
-        Space,
-        UpArrow,
-        DownArrow,
-        RightArrow,
-        LeftArrow
+        Escape
     }
 
     public struct Touch
@@ -45,15 +37,12 @@ namespace UnityEngine
         static HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly List<Touch> touchList = new List<Touch>();
 
-        public static bool touchSupported { get; set; }
-        public static bool mousePresent { get; set; } = true;
+        public static bool touchSupported => false;
+        public static bool mousePresent => true;
         public static Vector3 mousePosition => mouse;
         public static int touchCount => touchList.Count;
-        public static Touch[] touches => touchList.ToArray();
 
         public static Touch GetTouch(int index) => touchList[index];
-
-        public static bool GetMouseButton(int button) => button == 0 && held;
 
         // Down/up: the held state changed since the previous frame.
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
@@ -110,8 +99,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 400f;
+        public static int width => 1080;
+        public static int height => 1920;
+        public static float dpi => 400f;
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, MonoBehaviour and the inspector attributes.
+// Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, MonoBehaviour, the SerializeField attribute
+// and UnityEvent<T0>.
 // The work (waking, destroying, copying, coroutines) is done by Engine (Engine.cs).
 using System;
 using System.Collections;
@@ -32,14 +33,12 @@ namespace UnityEngine
 
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
 
-        public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null, false, null, null);
+        public static GameObject Instantiate(GameObject original) => Engine.Instantiate(original, null, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Instantiate(original, parent, false, null, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Engine.Instantiate(original, null, false, position, rotation);
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) =>
+            Engine.Instantiate(original, position, rotation);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -50,7 +49,8 @@ namespace UnityEngine
             }
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
+        // The components of that type on active scene objects.
+        public static T[] FindObjectsOfType<T>() where T : Component
         {
             var found = new List<T>();
             foreach (GameObject go in Engine.SceneObjects)
@@ -58,10 +58,6 @@ namespace UnityEngine
                 if (!go.activeInHierarchy)
                 {
                     continue;
-                }
-                if (go is T g)
-                {
-                    found.Add(g);
                 }
                 foreach (Component c in go.components)
                 {
@@ -72,12 +68,6 @@ namespace UnityEngine
                 }
             }
             return found.ToArray();
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
         }
     }
 
@@ -90,11 +80,6 @@ namespace UnityEngine
         internal bool destroyPending;
 
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -111,11 +96,7 @@ namespace UnityEngine
 
         public void SetActive(bool value) => Engine.SetActive(this, value);
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)Engine.AddComponent(this, typeof(T));
-
-        public Component AddComponent(Type type) => Engine.AddComponent(this, type);
 
         public T GetComponent<T>()
         {
@@ -141,18 +122,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var found = new List<T>();
@@ -166,9 +135,9 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default;
         }
 
@@ -196,19 +165,6 @@ namespace UnityEngine
             {
                 Collect(child.gameObject, found, includeInactive);
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default;
         }
 
         // Calls the public or private method of that name (0 or 1 parameter) on every component.
@@ -274,15 +230,7 @@ namespace UnityEngine
             set => gameObject.name = value;
         }
 
-        public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public Component GetComponent(string type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -294,28 +242,13 @@ namespace UnityEngine
             get => enabledFlag;
             set => Engine.SetEnabled(this, value);
         }
-
-        public bool isActiveAndEnabled => enabledFlag && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            var m = Engine.FindMethod(GetType(), methodName, value);
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            return Engine.StartCoroutine(this, routine, methodName);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
-
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.root == routine);
-
-        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -329,27 +262,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
-
-    [Serializable]
-    public class UnityEvent
-    {
-        List<UnityAction> calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in calls.ToArray())
-            {
-                call();
-            }
-        }
-    }
 
     [Serializable]
     public class UnityEvent<T0>
@@ -357,8 +270,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke(T0 arg0)
         {

@@ -8,28 +8,25 @@ namespace UnityEngine
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
-        internal Vector3 localPos = Vector3.zero;
-        internal Quaternion localRot = Quaternion.identity;
-        internal Vector3 localScl = Vector3.one;
 
-        public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
-        public Vector3 localScale { get => localScl; set => localScl = value; }
+        public Vector3 localPosition { get; set; } = Vector3.zero;
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
-            get => parentT == null ? localPos : parentT.TransformPoint(localPos);
-            set => localPos = parentT == null ? value : parentT.InverseTransformPoint(value);
+            get => parentT == null ? localPosition : parentT.TransformPoint(localPosition);
+            set => localPosition = parentT == null ? value : parentT.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
         {
-            get => parentT == null ? localRot : parentT.rotation * localRot;
-            set => localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+            get => parentT == null ? localRotation : parentT.rotation * localRotation;
+            set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
+        public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
@@ -47,9 +44,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentT == null ? this : parentT.root;
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -69,12 +63,20 @@ namespace UnityEngine
                 position = p;
                 rotation = r;
                 Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
-                localScl = new Vector3(ps.x == 0f ? s.x : s.x / ps.x, ps.y == 0f ? s.y : s.y / ps.y, ps.z == 0f ? s.z : s.z / ps.z);
+                localScale = new Vector3(ps.x == 0f ? s.x : s.x / ps.x, ps.y == 0f ? s.y : s.y / ps.y, ps.z == 0f ? s.z : s.z / ps.z);
             }
             Engine.HierarchyChanged(gameObject, wasActive);
         }
 
         // A direct child by name, or a path "a/b" down the hierarchy.
+        // Stand-in only: takes t's local position, rotation and scale.
+        internal void CopyLocal(Transform t)
+        {
+            localPosition = t.localPosition;
+            localRotation = t.localRotation;
+            localScale = t.localScale;
+        }
+
         public Transform Find(string n)
         {
             Transform t = this;
@@ -89,7 +91,7 @@ namespace UnityEngine
             return t;
         }
 
-        public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
+        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
@@ -103,18 +105,11 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
-    // Anchors are taken as equal, so the rect is just sizeDelta around the pivot.
+    // Anchors are taken as equal and the pivot as the centre, so the rect is just sizeDelta around the centre.
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
+        public Rect rect => new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
     }
 }

@@ -8,7 +8,6 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType
     {
-        linear,
         easeInCubic,
         easeOutCubic,
         easeInQuart,
@@ -163,7 +162,7 @@ public class iTween : MonoBehaviour
             case EaseType.easeOutBack:
                 t -= 1f;
                 return t * t * ((s + 1f) * t + s) + 1f;
-            case EaseType.easeInOutBack:
+            default: // easeInOutBack
                 const float s2 = s * 1.525f;
                 t *= 2f;
                 if (t < 1f)
@@ -172,8 +171,6 @@ public class iTween : MonoBehaviour
                 }
                 t -= 2f;
                 return 0.5f * (t * t * ((s2 + 1f) * t + s2) + 2f);
-            default:
-                return t;
         }
     }
 }
