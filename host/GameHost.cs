@@ -10,12 +10,11 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// The engine's part around the frame loop: registers the scenes and prefabs, starts the game and
+/// The engine's part around the frame loop: registers the scenes, starts the game and
 /// turns a player's commands (HOST.md) into calls, input and frames.
 /// </summary>
 public class GameHost
 {
-    static bool _prefabsRegistered;
     // Pairs that touch since `enter` until `exit`: the physics engine reports them every frame.
     static readonly List<KeyValuePair<GameObject, Collider>> _touching = new List<KeyValuePair<GameObject, Collider>>();
     bool _quit;
@@ -28,11 +27,10 @@ public class GameHost
             Application.persistentDataPath = dataDir;
         }
         // A new host is a new launch of the app: the game's static store connection starts afresh.
-        foreach (string field in new[] { "Purchaser.m_StoreController", "Purchaser.m_StoreExtensionProvider", "CloudSavedGameManager.declinedToCreateASavedGame" })
+        foreach (var (type, name) in new[] { (typeof(Purchaser), "m_StoreController"), (typeof(Purchaser), "m_StoreExtensionProvider"), (typeof(CloudSavedGameManager), "declinedToCreateASavedGame") })
         {
-            string[] parts = field.Split('.');
-            FieldInfo f = typeof(GM).Assembly.GetType(parts[0]).GetField(parts[1], BindingFlags.Static | BindingFlags.NonPublic);
-            f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            FieldInfo f = type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic);
+            f.SetValue(null, Default(f.FieldType));
         }
         PhotonNetwork.Reset();
         _touching.Clear();
@@ -41,12 +39,6 @@ public class GameHost
         Engine.RegisterScene("SinglePlayerScene", Scenes.BuildSinglePlayer);
         Engine.RegisterScene("SplitScreenScene", Scenes.BuildSplitScreen);
         Engine.RegisterScene("MultiplayerScene", Scenes.BuildMultiplayer);
-        if (!_prefabsRegistered)
-        {
-            _prefabsRegistered = true;
-            Scenes.RegisterMatchPrefabs();
-            Scenes.RegisterMultiplayerPrefabs();
-        }
         Engine.Start("Logo");
     }
 
@@ -250,7 +242,7 @@ public class GameHost
     {
         var output = new List<string>();
         bool found = false;
-        foreach (Component c in go.GetComponents<Component>().ToArray())
+        foreach (Component c in go.GetComponents<Component>())
         {
             if (!(c is MonoBehaviour))
             {
@@ -269,13 +261,13 @@ public class GameHost
                 args = new[] { arg != null ? Convert(arg, ps[0].ParameterType) : ps[0].HasDefaultValue ? ps[0].DefaultValue : Default(ps[0].ParameterType) };
             }
             object result = m.Invoke(c, args);
-            if (m.ReturnType != typeof(void) && !(result is IEnumerator))
-            {
-                output.Add(Format(result));
-            }
-            else if (result is IEnumerator routine)
+            if (result is IEnumerator routine)
             {
                 ((MonoBehaviour)c).StartCoroutine(routine);
+            }
+            else if (m.ReturnType != typeof(void))
+            {
+                output.Add(Format(result));
             }
         }
         if (!found)

@@ -33,19 +33,4 @@ static partial class Scenes
         go.AddComponent<Text>().text = label;
         return go.AddComponent<Button>();
     }
-
-    public static Toggle Tgl(string name, GameObject parent, bool on = false)
-    {
-        GameObject go = Obj(name, parent);
-        go.AddComponent<Image>();
-        Toggle t = go.AddComponent<Toggle>();
-        t.isOn = on;
-        return t;
-    }
-
-    // Adds a component and returns it (builders set its public fields after).
-    public static T Add<T>(string name, GameObject parent = null) where T : Component
-    {
-        return Obj(name, parent).AddComponent<T>();
-    }
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 static partial class Scenes
 {
     /// <summary>

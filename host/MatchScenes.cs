@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
 /// <summary>
@@ -11,8 +10,6 @@ using UnityEngine.UI.Extensions;
 /// </summary>
 static partial class Scenes
 {
-    static List<GameObject> _formations;
-
     public static void BuildSinglePlayer()
     {
         BuildMatch(false);
@@ -21,26 +18,6 @@ static partial class Scenes
     public static void BuildSplitScreen()
     {
         BuildMatch(true);
-    }
-
-    public static void RegisterMatchPrefabs()
-    {
-        // Outfield positions of the red players; blue's are the same turned half around.
-        var formations = new[]
-        {
-            new[] { new Vector3(-2f, 0.5f, -5f), new Vector3(2f, 0.5f, -5f), new Vector3(0f, 0.5f, -3f) },
-            new[] { new Vector3(0f, 0.5f, -6f), new Vector3(-3f, 0.5f, -3f), new Vector3(3f, 0.5f, -3f) }
-        };
-        _formations = new List<GameObject>();
-        for (int i = 0; i < formations.Length; i++)
-        {
-            var positions = formations[i];
-            _formations.Add(Engine.Prefab("Formation" + (i + 1), root =>
-            {
-                MatchTeam(root, "red", positions, 1f);
-                MatchTeam(root, "blue", positions, -1f);
-            }));
-        }
     }
 
     // A team's players and goalkeeper at red's positions (side 1) or turned half around (side -1);
@@ -112,9 +89,7 @@ static partial class Scenes
         ball.AddComponent<SphereCollider>();
         ball.AddComponent<BallScript>();
 
-        Trigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
-        Trigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
-        Trigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
+        GoalAndOutOfBoundsTriggers();
         Trigger("BlueMissedChanceTrigger", 9.5f).AddComponent<MissedChanceScript>();
         Trigger("RedMissedChanceTrigger", -9.5f).AddComponent<MissedChanceScript>();
 
@@ -132,15 +107,12 @@ static partial class Scenes
             controller.AddComponent<AIController>();
         }
 
-        // The coin toss: its canvas (with both teams' flags) and camera are hidden once the coin
-        // has dropped.
-        var coinCanvas = Obj("CoinCanvas");
-        Obj("HomeCountryInGame", coinCanvas).AddComponent<HomeCountryInGame>().Flag = Img("HomeCoinFlag", coinCanvas).gameObject;
-        Obj("AwayCountryInGame", coinCanvas).AddComponent<AwayCountryInGame>().Flag = Img("AwayCoinFlag", coinCanvas).gameObject;
-        var coinCamera = Obj("3D Gui camera");
-        coinCamera.AddComponent<Camera>();
-        coinCamera.transform.position = new Vector3(0f, 50f, -3f);
-        Obj("50Cent", coinCamera).transform.position = new Vector3(0f, 50f, 0f);
+        // The coin toss's canvas shows both teams' flags.
+        var coinCanvas = CoinToss();
+        var homeFlag = Img("HomeCoinFlag", coinCanvas).gameObject;
+        homeFlag.AddComponent<HomeCountryInGame>().Flag = homeFlag;
+        var awayFlag = Img("AwayCoinFlag", coinCanvas).gameObject;
+        awayFlag.AddComponent<AwayCountryInGame>().Flag = awayFlag;
 
         var canvas = Obj("Canvas");
         var results = Obj("ResultHolder", canvas);
@@ -150,7 +122,17 @@ static partial class Scenes
         var m = Obj("MatchManager").AddComponent<MatchManager>();
         m.StartMatchOnAwake = true;
         m.Ball = ball.transform;
-        m.PlayerFormations = _formations;
+        // Outfield positions of the red players; blue's are the same turned half around.
+        m.PlayerFormations = new[]
+        {
+            new[] { new Vector3(-2f, 0.5f, -5f), new Vector3(2f, 0.5f, -5f), new Vector3(0f, 0.5f, -3f) },
+            new[] { new Vector3(0f, 0.5f, -6f), new Vector3(-3f, 0.5f, -3f), new Vector3(3f, 0.5f, -3f) }
+        }.Select((positions, i) => Engine.Prefab(null, root =>
+        {
+            root.name = "Formation" + (i + 1);
+            MatchTeam(root, "red", positions, 1f);
+            MatchTeam(root, "blue", positions, -1f);
+        })).ToList();
         m.HomeImage = Img("HomeFlag", results);
         m.HomeName = Text("HomeName", results);
         m.RedScoreText = Text("RedScore", results);
@@ -185,20 +167,13 @@ static partial class Scenes
         var background = Obj("PauseMenuBackground", canvas);
         var pausePanel = Obj("PausePanel", background);
         var settingsPanel = Obj("PauseSettingsPanel", background);
-        foreach (var key in new[] { "Music", "SoundEffects" })
-        {
-            var toggle = Tgl(key + "Toggle", settingsPanel);
-            var setting = toggle.gameObject.AddComponent<SettingsToggle>();
-            setting.Key = key;
-            toggle.onValueChanged.AddListener(on => setting.OnValueChanged());
-            Text(key + "Label", toggle.gameObject, key.ToUpper());
-        }
+        SettingsCheckBox("MusicToggle", settingsPanel, "Music", "MUSIC");
+        SettingsCheckBox("SoundEffectsToggle", settingsPanel, "SoundEffects", "SOUND EFFECTS");
         // The speed chosen here is the one ResumeMatch applies.
         var speeds = Obj("GameSpeedSelector", settingsPanel).AddComponent<GameSpeedSelector>();
         speeds.AvailableSpeeds = new List<int> { 1, 2, 3, 4, 5 };
         speeds.Label = Text("GameSpeedLabel", speeds.gameObject);
         var sure = Obj("AreYouSurePanel", background);
-        Text("AreYouSureText", sure, "QUIT? THE MATCH COUNTS AS A 0-3 LOSS");
         var pause = Obj("PauseMenu").AddComponent<PauseMenuScript>();
         pause.PauseMenuBackground = background;
         pause.ResultHolder = results;
@@ -217,6 +192,21 @@ static partial class Scenes
         camera.transform.position = position;
         camera.transform.rotation = Quaternion.Euler(pitch, 0f, 0f);
         return camera;
+    }
+
+    // The coin toss: its canvas and camera are hidden once the coin has dropped.
+    static GameObject CoinToss()
+    {
+        var canvas = Obj("CoinCanvas");
+        Obj("50Cent", Obj("3D Gui camera"));
+        return canvas;
+    }
+
+    static void GoalAndOutOfBoundsTriggers()
+    {
+        Trigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
+        Trigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
+        Trigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
     }
 
     static GameObject Trigger(string name, float z)

@@ -26,10 +26,8 @@ static partial class Scenes
         Obj("AdsManager").AddComponent<AdsManager>();
 
         var camera = Obj("Main Camera");
-        camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0f, 4f, -10f);
         var box = Obj("Box");
-        box.AddComponent<MeshRenderer>();
         var flag = Obj("Flag", box);
         flag.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh { name = "FlagMesh", blendShapeCount = 12 };
         flag.AddComponent<FlagAnimation>();
@@ -109,7 +107,9 @@ static partial class Scenes
     {
         var p = Obj("SettingsPanel", canvas);
         var music = SettingsCheckBox("MusicToggle", p, "Music", "MUSIC");
+        music.AddComponent<CheckBoxAlphaScript>();
         var sound = SettingsCheckBox("SoundToggle", p, "SoundEffects", "SOUND EFFECTS");
+        sound.AddComponent<CheckBoxAlphaScript>();
 
         var language = Obj("LanguageSelector", p);
         language.AddComponent<CheckBoxAlphaScript>();
@@ -130,15 +130,16 @@ static partial class Scenes
             MenuBtn("SettingsBack", p, "BACK")).gameObject;
     }
 
+    // A labelled Toggle bound to one settings flag (the menu's and the pause menu's).
     static GameObject SettingsCheckBox(string name, GameObject parent, string key, string label)
     {
-        var toggle = Tgl(name, parent);
-        toggle.gameObject.AddComponent<Text>().text = label;
-        toggle.gameObject.AddComponent<CheckBoxAlphaScript>();
-        var setting = toggle.gameObject.AddComponent<SettingsToggle>();
+        var go = Obj(name, parent);
+        go.AddComponent<Text>().text = label;
+        var toggle = go.AddComponent<Toggle>();
+        var setting = go.AddComponent<SettingsToggle>();
         setting.Key = key;
         toggle.onValueChanged.AddListener(on => setting.OnValueChanged());
-        return toggle.gameObject;
+        return go;
     }
 
     static GameObject BuildStore(GameObject canvas)

@@ -8,8 +8,6 @@ using UnityEngine.UI;
 /// </summary>
 static partial class Scenes
 {
-    static GameObject _standingRow, _fixtureRow, _cupMatch, _cupBracket, _cupStage;
-
     public static void BuildMenuSetup(GameObject canvas, MainMenuEventHandler handler)
     {
         // Panels are built before their handlers, so their own Start runs before the handler's
@@ -42,11 +40,9 @@ static partial class Scenes
         look.PitchPreview = Im("PitchPreview", p);
         look.PitchSelectorLabel = Tx("PitchLabel", p);
         look.PitchLockedPanel = Obj("PitchLocked", p);
-        Tx("PitchLockedText", look.PitchLockedPanel, "LOCKED");
         look.BallPreview = Im("BallPreview", p);
         look.BallSelectorLabel = Tx("BallLabel", p);
         look.BallLockedPanel = Obj("BallLocked", p);
-        Tx("BallLockedText", look.BallLockedPanel, "LOCKED");
         look.SelectButton = MenuBtn("AppearanceSelect", p, "SELECT");
         handler.AppearanceHandler = Handle<MainMenuHandlers>("Appearance", canvas, p,
             MenuBtn("PitchArrows", p, "< PITCH >"), MenuBtn("BallArrows", p, "< BALL >")).gameObject;
@@ -130,53 +126,45 @@ static partial class Scenes
         central.LeagueCompleteText = Tx("LeagueCompleteText", central.LeagueCompletePanel);
         handler.LeagueCentralHandler = central.gameObject;
 
-        if (_standingRow == null)
-        {
-            _standingRow = Engine.Prefab(null, row =>
-            {
-                row.name = "StandingRow";
-                Rect(row, 1000f, 40f);
-                row.AddComponent<Image>();
-                var s = row.AddComponent<LeagueStandingItem>();
-                s.PositionObject = Tx("Pos", row);
-                s.TeamFlagObject = Im("Flag", row);
-                s.TeamNameObject = Tx("Team", row);
-                s.GamesPlayedObject = Tx("P", row);
-                s.GamesWonObject = Tx("W", row);
-                s.GamesDrawnObject = Tx("D", row);
-                s.GamesLostObject = Tx("L", row);
-                s.GoalsScoredObject = Tx("GF", row);
-                s.GoalsConcededObject = Tx("GA", row);
-                s.PointsObject = Tx("Pts", row);
-            });
-        }
         p = Obj("LeagueStandingsPanel", canvas);
         var standings = Handle<LeagueStandingsScript>("LeagueStandings", canvas, p, MenuBtn("LeagueStandingsBack", p, "BACK"));
         standings.ScrollView = Scroll("StandingsScroll", p);
-        standings.ItemTemplate = _standingRow;
+        standings.ItemTemplate = Engine.Prefab(null, row =>
+        {
+            row.name = "StandingRow";
+            Rect(row, 1000f, 40f);
+            row.AddComponent<Image>();
+            var s = row.AddComponent<LeagueStandingItem>();
+            s.PositionObject = Tx("Pos", row);
+            s.TeamFlagObject = Im("Flag", row);
+            s.TeamNameObject = Tx("Team", row);
+            s.GamesPlayedObject = Tx("P", row);
+            s.GamesWonObject = Tx("W", row);
+            s.GamesDrawnObject = Tx("D", row);
+            s.GamesLostObject = Tx("L", row);
+            s.GoalsScoredObject = Tx("GF", row);
+            s.GoalsConcededObject = Tx("GA", row);
+            s.PointsObject = Tx("Pts", row);
+        });
         handler.LeagueStandingsHandler = standings.gameObject;
 
-        if (_fixtureRow == null)
-        {
-            _fixtureRow = Engine.Prefab(null, row =>
-            {
-                row.name = "FixtureRow";
-                Rect(row, 1000f, 40f);
-                row.AddComponent<Image>();
-                var f = row.AddComponent<LeagueFixtureItem>();
-                f.HomeTeamFlag = Im("HomeFlag", row);
-                f.HomeTeamName = Tx("Home", row);
-                f.Score = Tx("Score", row);
-                f.AwayTeamName = Tx("Away", row);
-                f.AwayTeamFlag = Im("AwayFlag", row);
-            });
-        }
         p = Obj("LeagueFixturesPanel", canvas);
         var fixtures = Handle<LeagueFixturesScript>("LeagueFixtures", canvas, p,
             MenuBtn("PreviousRoundButton", p, "<"), MenuBtn("NextRoundButton", p, ">"), MenuBtn("LeagueFixturesBack", p, "BACK"));
         fixtures.RoundText = Tx("RoundText", p);
         fixtures.ScrollView = Scroll("FixturesScroll", p);
-        fixtures.ItemTemplate = _fixtureRow;
+        fixtures.ItemTemplate = Engine.Prefab(null, row =>
+        {
+            row.name = "FixtureRow";
+            Rect(row, 1000f, 40f);
+            row.AddComponent<Image>();
+            var f = row.AddComponent<LeagueFixtureItem>();
+            f.HomeTeamFlag = Im("HomeFlag", row);
+            f.HomeTeamName = Tx("Home", row);
+            f.Score = Tx("Score", row);
+            f.AwayTeamName = Tx("Away", row);
+            f.AwayTeamFlag = Im("AwayFlag", row);
+        });
         handler.LeagueFixturesHandler = fixtures.gameObject;
     }
 
@@ -221,44 +209,38 @@ static partial class Scenes
         central.CupCompleteText = Tx("CupCompleteText", central.CupCompletePanel);
         handler.CupCentralHandler = central.gameObject;
 
-        if (_cupMatch == null)
-        {
-            _cupMatch = Engine.Prefab(null, m =>
-            {
-                m.name = "CupMatch";
-                Rect(m, 400f, 100f);
-                var c = m.AddComponent<CupMatch>();
-                c.FirstTeamContainer = Im("First", m);
-                c.FirstFlag = Im("FirstFlag", c.FirstTeamContainer);
-                c.FirstName = Tx("FirstName", c.FirstTeamContainer);
-                c.FirstScore = Tx("FirstScore", c.FirstTeamContainer);
-                c.SecondTeamContainer = Im("Second", m);
-                c.SecondFlag = Im("SecondFlag", c.SecondTeamContainer);
-                c.SecondName = Tx("SecondName", c.SecondTeamContainer);
-                c.SecondScore = Tx("SecondScore", c.SecondTeamContainer);
-                c.NormalColor = Color.white;
-                c.WinnerColor = new Color(0f, 0.8f, 0f, 1f);
-                c.LoserColor = new Color(0.8f, 0f, 0f, 1f);
-            });
-            _cupBracket = Engine.Prefab(null, b =>
-            {
-                b.name = "CupBracket";
-                Rect(b, 200f, 100f);
-                b.AddComponent<Image>();
-            });
-            _cupStage = Engine.Prefab(null, s =>
-            {
-                s.name = "CupStage";
-                Rect(s, 400f, 60f);
-                s.AddComponent<CupStage>().Text = Tx("StageText", s);
-            });
-        }
         p = Obj("CupRoundsPanel", canvas);
         var rounds = Handle<CupRoundsScript>("CupRounds", canvas, p, MenuBtn("CupRoundsBack", p, "BACK"));
         rounds.ScrollView = Scroll("BracketScroll", p);
-        rounds.MatchPrefab = _cupMatch;
-        rounds.BracketPrefab = _cupBracket;
-        rounds.StagePrefab = _cupStage;
+        rounds.MatchPrefab = Engine.Prefab(null, m =>
+        {
+            m.name = "CupMatch";
+            Rect(m, 400f, 100f);
+            var c = m.AddComponent<CupMatch>();
+            c.FirstTeamContainer = Im("First", m);
+            c.FirstFlag = Im("FirstFlag", c.FirstTeamContainer);
+            c.FirstName = Tx("FirstName", c.FirstTeamContainer);
+            c.FirstScore = Tx("FirstScore", c.FirstTeamContainer);
+            c.SecondTeamContainer = Im("Second", m);
+            c.SecondFlag = Im("SecondFlag", c.SecondTeamContainer);
+            c.SecondName = Tx("SecondName", c.SecondTeamContainer);
+            c.SecondScore = Tx("SecondScore", c.SecondTeamContainer);
+            c.NormalColor = Color.white;
+            c.WinnerColor = new Color(0f, 0.8f, 0f, 1f);
+            c.LoserColor = new Color(0.8f, 0f, 0f, 1f);
+        });
+        rounds.BracketPrefab = Engine.Prefab(null, b =>
+        {
+            b.name = "CupBracket";
+            Rect(b, 200f, 100f);
+            b.AddComponent<Image>();
+        });
+        rounds.StagePrefab = Engine.Prefab(null, s =>
+        {
+            s.name = "CupStage";
+            Rect(s, 400f, 60f);
+            s.AddComponent<CupStage>().Text = Tx("StageText", s);
+        });
         handler.CupRoundsHandler = rounds.gameObject;
     }
 
@@ -275,9 +257,9 @@ static partial class Scenes
         away.Text = Tx("AwayName", away.gameObject);
     }
 
-    static GameObject Tx(string name, GameObject parent, string text = "")
+    static GameObject Tx(string name, GameObject parent)
     {
-        return Text(name, parent, text).gameObject;
+        return Text(name, parent).gameObject;
     }
 
     static GameObject Im(string name, GameObject parent)

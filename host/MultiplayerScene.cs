@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
 /// <summary>
@@ -13,22 +11,15 @@ static partial class Scenes
     public static void BuildMultiplayer()
     {
         PhotonNetwork.OpponentReceives = OpponentRuns;
+        RegisterTeamPrefabs();
         var camera = Obj("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.transform.position = new Vector3(0f, 20f, -4f);
         camera.transform.rotation = Quaternion.Euler(80f, 0f, 0f);
 
-        // The coin toss: its canvas and camera are hidden once the coin has dropped.
-        Obj("CoinCanvas");
-        var coinCamera = Obj("3D Gui camera");
-        coinCamera.AddComponent<Camera>();
-        coinCamera.transform.position = new Vector3(0f, 50f, -3f);
-        Obj("50Cent", coinCamera).transform.position = new Vector3(0f, 50f, 0f);
-
-        Trigger("BlueGoalTrigger", 10f).AddComponent<GoalTriggerScript>();
-        Trigger("RedGoalTrigger", -10f).AddComponent<GoalTriggerScript>();
-        Trigger("OutOfBounds", 0f).AddComponent<OutOfBoundsScript>();
+        CoinToss();
+        GoalAndOutOfBoundsTriggers();
 
         var ball = Obj("Ball");
         ball.tag = "Ball";
@@ -45,7 +36,6 @@ static partial class Scenes
         var canvas = Obj("Canvas");
         var waiting = Obj("WaitingForOpponentPanel", canvas);
         Text("WaitingText", waiting);
-        Btn("WaitingCancelButton", waiting, "CANCEL");
 
         var maker = Obj("MultiplayerMatchMaker");
         maker.AddComponent<PhotonView>();
@@ -78,11 +68,10 @@ static partial class Scenes
         ping.PingText = Text("PingText", canvas);
         ping.PingText.gameObject.SetActive(false);
 
-        Btn("PauseButton", canvas, "II");
         BuildPauseMenu(canvas, results, fade);
     }
 
-    public static void RegisterMultiplayerPrefabs()
+    static void RegisterTeamPrefabs()
     {
         // Outfield positions of the three red formations (red defends the goal at negative z);
         // blue's are the same turned half around.

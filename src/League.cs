@@ -19,7 +19,7 @@ public class League
     {
         var standings = new Dictionary<int, LeagueStanding>();
 
-        foreach (var fixture in Rounds.Count > 0 ? Rounds[0].Fixtures : new List<LeagueFixture>())
+        foreach (var fixture in Rounds.Take(1).SelectMany(r => r.Fixtures))
         {
             standings[fixture.HomeTeamId] = new LeagueStanding { TeamId = fixture.HomeTeamId };
             standings[fixture.AwayTeamId] = new LeagueStanding { TeamId = fixture.AwayTeamId };

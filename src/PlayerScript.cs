@@ -14,7 +14,6 @@ public class PlayerScript : MonoBehaviour
     ITouchResetable resetableController;
     float activationTimer;
     bool activationPerformed;
-    float timer;
     Coroutine timerCoroutine;
 
     void Start()
@@ -67,6 +66,7 @@ public class PlayerScript : MonoBehaviour
         {
             highlight.transform.position = new Vector3(gameObject.transform.position.x, highlight.transform.position.y, gameObject.transform.position.z);
             highlight.SetActive(true);
+            StopPossessionTimer();
             timerCoroutine = StartCoroutine(StartPossessionTimer(highlight));
         }
     }
@@ -94,11 +94,7 @@ public class PlayerScript : MonoBehaviour
         {
             MatchManager.instance.RedPlayerHighlight.SetActive(false);
             MatchManager.instance.BluePlayerHighlight.SetActive(false);
-            if (timerCoroutine != null)
-            {
-                timer = 0;
-                StopCoroutine(timerCoroutine);
-            }
+            StopPossessionTimer();
         }
         MatchManager.instance.GameState = GameState.BallInMotion;
         if (MatchManager.instance.ActivePlayer != null)
@@ -121,6 +117,15 @@ public class PlayerScript : MonoBehaviour
         activationTimer = 0;
     }
 
+    private void StopPossessionTimer()
+    {
+        if (timerCoroutine != null)
+        {
+            StopCoroutine(timerCoroutine);
+            timerCoroutine = null;
+        }
+    }
+
     private IEnumerator StartPossessionTimer(GameObject highlight)
     {
         Image highlightImage = highlight.GetComponentInChildren<Image>();
@@ -128,15 +133,16 @@ public class PlayerScript : MonoBehaviour
         Vector3 resetBallPosition = gameObject.tag == "blue_team" ? PlayerPositions.RedPlayerBallResetPosition : PlayerPositions.BluePlayerBallResetPosition;
 
         // 15 s at any match speed; a paused match (time scale 0) does not count.
+        float timer = 0;
         while (timer < 15)
         {
             timer += Time.timeScale > 0 ? Time.unscaledDeltaTime : 0;
             highlightImage.fillAmount = 1f - (timer / 15);
             yield return 0;
         }
-        timer = 0;
         timerCoroutine = null;
-        // Without a physics step here, the ball leaving the player is handled at once.
+        // No physics step reports the ball leaving the player once it is moved, so the player lets
+        // it go here.
         ReleaseBall();
         SoundManager.instance.PlayWhistleShort();
         MatchManager.instance.ResetBallPosition(resetBallPosition);

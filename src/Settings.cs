@@ -14,17 +14,11 @@ public class Settings
     const string SecuredIV = "TAedSv9Fyyvfc6pCZm8zdA==";
     const char ListSeparator = ',';
 
-    static bool _securedPlayerPrefsInitialized;
-
-    List<string> _unlockedProducts;
-    List<string> _purchasedProducts;
-
     public Settings()
     {
         InitializeSecuredPlayerPrefs();
-        _unlockedProducts = LoadList("UnlockedProducts");
-        _purchasedProducts = LoadList("PurchasedProducts");
-        CloudUnlockedProducts = new List<string>();
+        UnlockedProducts = LoadList("UnlockedProducts");
+        PurchasedProducts = LoadList("PurchasedProducts");
     }
 
     /// <summary>
@@ -33,11 +27,7 @@ public class Settings
     /// </summary>
     public static void InitializeSecuredPlayerPrefs()
     {
-        if (!_securedPlayerPrefsInitialized)
-        {
-            SecuredPlayerPrefs.Initialize(SecuredKey, SecuredIV);
-            _securedPlayerPrefsInitialized = true;
-        }
+        SecuredPlayerPrefs.Initialize(SecuredKey, SecuredIV);
     }
 
     public int Coins
@@ -157,32 +147,26 @@ public class Settings
     /// <summary>
     /// Products bought with coins. Change them through SaveUnlockedProduct.
     /// </summary>
-    public List<string> UnlockedProducts
-    {
-        get { return _unlockedProducts; }
-    }
+    public List<string> UnlockedProducts { get; }
 
     /// <summary>
     /// Products bought through the store. Change them through SavePurchasedProduct and
     /// LoadPurchasedProducts.
     /// </summary>
-    public List<string> PurchasedProducts
-    {
-        get { return _purchasedProducts; }
-    }
+    public List<string> PurchasedProducts { get; }
 
     /// <summary>
     /// Products read from the cloud save. Not kept locally: the cloud is their store, and
     /// CloudSavedGameManager fills this after each sign-in.
     /// </summary>
-    public List<string> CloudUnlockedProducts { get; private set; }
+    public List<string> CloudUnlockedProducts { get; } = new List<string>();
 
     public void SaveUnlockedProduct(string productId)
     {
-        if (!_unlockedProducts.Contains(productId))
+        if (!UnlockedProducts.Contains(productId))
         {
-            _unlockedProducts.Add(productId);
-            SaveList("UnlockedProducts", _unlockedProducts);
+            UnlockedProducts.Add(productId);
+            SaveList("UnlockedProducts", UnlockedProducts);
         }
     }
 
@@ -191,13 +175,13 @@ public class Settings
     /// </summary>
     public bool SavePurchasedProduct(string productId)
     {
-        if (_purchasedProducts.Contains(productId))
+        if (PurchasedProducts.Contains(productId))
         {
             return false;
         }
 
-        _purchasedProducts.Add(productId);
-        SaveList("PurchasedProducts", _purchasedProducts);
+        PurchasedProducts.Add(productId);
+        SaveList("PurchasedProducts", PurchasedProducts);
         return true;
     }
 
@@ -207,12 +191,12 @@ public class Settings
     /// </summary>
     public void LoadPurchasedProducts(List<string> productIds)
     {
-        foreach (var productId in productIds.Where(p => !_purchasedProducts.Contains(p)))
+        foreach (var productId in productIds.Where(p => !PurchasedProducts.Contains(p)))
         {
-            _purchasedProducts.Add(productId);
+            PurchasedProducts.Add(productId);
         }
 
-        SaveList("PurchasedProducts", _purchasedProducts);
+        SaveList("PurchasedProducts", PurchasedProducts);
     }
 
     static bool GetBool(string key, bool defaultValue)

@@ -358,7 +358,7 @@ public class MatchTests
     {
         var game = NewCompetition();
         Run(game, "key Escape", "wait 1", "call PauseMenu QuitMatch", "wait 1");
-        Assert.Contains("AreYouSureText", game.Execute("show"));
+        Assert.Contains("YesButton: YES", game.Execute("show"));
         Run(game, "call PauseMenu QuitYes", "wait 3");
         Assert.Contains("Scene: Menu", game.Execute("show"));
         var league = SaveManager.GetSavedLeague();

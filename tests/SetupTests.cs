@@ -148,14 +148,14 @@ public class SetupTests
         // The fourth ball on is the first sold in the store: locked, so no select button.
         screen = Tap(game, "AppearancePanel NextBall", "AppearancePanel NextBall", "AppearancePanel NextBall");
         Assert.Contains("BallLabel: 360", screen);
-        Assert.Contains("BallLockedText: LOCKED", screen);
+        Assert.Contains("BallLocked (active)", game.Execute("show BallLocked"));
         Assert.DoesNotContain("AppearanceSelect", screen);
         Assert.Contains("(inactive)", game.Execute("show AppearanceSelect"));
 
         screen = Tap(game, "AppearancePanel PreviousBall", "AppearancePanel NextPitch", "AppearancePanel NextPitch",
             "AppearancePanel NextPitch", "AppearancePanel NextPitch");
         Assert.Contains("BallLabel: BEACH BALL", screen);
-        Assert.Contains("PitchLockedText: LOCKED", screen);
+        Assert.Contains("PitchLocked (active)", game.Execute("show PitchLocked"));
         Assert.DoesNotContain("AppearanceSelect", screen);
 
         screen = Tap(game, "AppearancePanel PreviousPitch");
