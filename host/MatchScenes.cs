@@ -32,13 +32,16 @@ static partial class Scenes
             player.transform.position = new Vector3(position.x * side, position.y, position.z * side);
             player.tag = colour + "_team";
             player.AddComponent<MeshRenderer>();
-            player.AddComponent<Rigidbody>();
+            var body = player.AddComponent<Rigidbody>();
+            body.isKinematic = keeper;
             if (keeper)
             {
                 player.AddComponent<BoxCollider>();
             }
             else
             {
+                body.mass = 10f;
+                body.drag = 10f;
                 player.AddComponent<CapsuleCollider>();
                 player.AddComponent<ConstantForce>();
             }
@@ -50,12 +53,8 @@ static partial class Scenes
     {
         Team(root, colour, positions, side, (player, keeper) =>
         {
-            var body = player.GetComponent<Rigidbody>();
-            body.isKinematic = keeper;
             if (!keeper)
             {
-                body.mass = 10f;
-                body.drag = 10f;
                 player.AddComponent<BoxCollider>().isTrigger = true;
                 player.AddComponent<PlayerScript>();
             }

@@ -90,6 +90,7 @@ public class MatchManagerMultiplayer : MonoBehaviour {
 	void Start () {
 		// The match runs at double speed by default; the speed buttons adjust from this value.
 		Time.timeScale = 2f;
+		QualityText.text = string.Format("Gamespeed: {0}X", Time.timeScale);
 		RedScoreText.text = "0";
 		BlueScoreText.text = "0";
 		if (StartMatchOnAwake) {

@@ -104,6 +104,13 @@ public class MultiplayerTests : IDisposable
         StartOnline();
         Run("opponent join", 5f);
 
+        // Driving the player who holds the ball moves him up the pitch, not off it.
+        float z = GameObject.Find("red_player1").transform.position.z;
+        Run("enter red_player1 Ball", 0.6f);
+        Run("drag 540 900 540 1300", 1f);
+        Assert.InRange(GameObject.Find("red_player1").transform.position.z - z, 0.5f, 5f);
+        Run("exit red_player1 Ball");
+
         // Out of bounds after a red touch: the ball's owner (this side) tells both sides; blue restarts.
         Run("collide red_player1 Ball");
         Run("exit OutOfBounds Ball", 1f);
@@ -120,6 +127,11 @@ public class MultiplayerTests : IDisposable
         Assert.Contains("RedScore: 3", screen);
         Assert.Matches("GameOverText: .* WINS", screen);
         Assert.Equal(1, GM.instance.Settings.AllTimeWon);
+
+        // A restart runs at the online speed again, and says so, whatever the last match was sped up to.
+        Run("call MatchManager IncreaseTimescale");
+        Run("call MatchManager RestartMatch", 3f);
+        Assert.Contains("GameSpeedText: Gamespeed: 2X", Run("show"));
 
         Assert.Contains("opponent left", Run("opponent leave", 3f));
         screen = Run("show");

@@ -1,4 +1,4 @@
-// Stand-in for Unity Analytics: CustomEvent records the event (name and data) in Analytics.Events instead of sending it.
+// Stand-in for Unity Analytics: CustomEvent records the event (name and data) in Analytics.Events and logs it instead of sending it.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -17,6 +17,7 @@ namespace UnityEngine.Analytics
                 line += " " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value));
             }
             Events.Add(line);
+            Debug.Log("Analytics: " + line);
         }
     }
 }

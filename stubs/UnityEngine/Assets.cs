@@ -116,9 +116,15 @@ namespace UnityEngine
         internal const int DefaultLevel = 3;
         internal static int level = DefaultLevel;
 
-        public static void IncreaseLevel(bool applyExpensiveChanges = false) => level = Math.Min(5, level + 1);
+        public static void IncreaseLevel(bool applyExpensiveChanges = false) => SetLevel(Math.Min(5, level + 1));
 
-        public static void DecreaseLevel(bool applyExpensiveChanges = false) => level = Math.Max(0, level - 1);
+        public static void DecreaseLevel(bool applyExpensiveChanges = false) => SetLevel(Math.Max(0, level - 1));
+
+        static void SetLevel(int value)
+        {
+            level = value;
+            Debug.Log("Quality level: " + level);
+        }
 
         public static int GetQualityLevel() => level;
     }
