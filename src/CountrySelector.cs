@@ -35,10 +35,13 @@ public class CountrySelector : MonoBehaviour {
     public MainMenuHandlers Caller;
 
     /// <summary>
-    /// Opens on the region of the first country in AllCountries, at index 0 of that region. An
-    /// empty country list throws here.
+    /// Opens on the region of the first country in AllCountries, at index 0 of that region, unless
+    /// a country was preselected before Start. An empty country list throws here.
     /// </summary>
     void Start() {
+        if (_countriesForRegion != null) {
+            return;
+        }
         Initialize();
         _currentIndex = 0;
         _currentRegionIndex = _availableRegions.IndexOf(_availableCountries[_currentIndex].regionId);

@@ -49,9 +49,9 @@ public class CupRoundsScript : MainMenuHandlers {
 
         var cup = SaveManager.GetSavedCup();
 
-        // Height of the first round, which has the most fixtures: 8 fixtures at 100 high give
-        // 8*100 + 7*1 = 807.
-        var totalHeight = cup.Rounds[0].Fixtures.Count * MatchHeight + (cup.Rounds[0].Fixtures.Count - 1) * 1;
+        // Height of the first round, which has the most fixtures: 8 fixtures at 100 high, 10 apart,
+        // give 8*100 + 7*10 = 870.
+        var totalHeight = cup.Rounds[0].Fixtures.Count * MatchHeight + (cup.Rounds[0].Fixtures.Count - 1) * DistanceBetweenMatches;
 
         // Calculate total width - start with all matches and all seperators
         var totalWidth = cup.Rounds.Count * (MatchWidth + BracketWidth) - BracketWidth;

@@ -33,14 +33,14 @@ public class FlagAnimator : MonoBehaviour
     {
         while (true)
         {
+            // Each frame lasts 1/framesPerSecond seconds, so 10 fps gives 0.1 s per sprite.
+            yield return new WaitForSeconds(1f / framesPerSecond);
             index++;
             if (index >= subSprites.Length)
             {
                 index = 0;
             }
             flagImage.sprite = subSprites[index];
-            // Each frame lasts 1/framesPerSecond seconds, so 10 fps gives 0.1 s per sprite.
-            yield return new WaitForSeconds(1f / framesPerSecond);
         }
     }
 }

@@ -244,7 +244,8 @@ public class GM : MonoBehaviour
             LeaderboardService.GoalDifference(Settings.AllTimeGoalsScored - Settings.AllTimeGoalsConceded);
         }
 
-        if (goalsConceded == 0)
+        // Split-screen goals were zeroed above, so they earn no clean sheet.
+        if (goalsConceded == 0 && instance.GameMode != Globals.GameMode.SplitScreen)
         {
             AchievementService.CleanSheet();
         }

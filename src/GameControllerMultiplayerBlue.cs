@@ -190,7 +190,7 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
         if (blueGoalkeeper == null)
         {
             var blueGoalKeeper = GameObject.FindGameObjectsWithTag("blue_team").
-            First(go => go.name.StartsWith("goalkeeper_blue"));
+            FirstOrDefault(go => go.name.StartsWith("goalkeeper_blue"));
 
             if (blueGoalKeeper != null)
             {

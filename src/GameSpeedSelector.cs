@@ -16,9 +16,8 @@ public class GameSpeedSelector : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        // If the saved speed is not in AvailableSpeeds this is -1, and Update then indexes out of
-        // range.
-        _currentIndex = AvailableSpeeds.IndexOf(GM.instance.Settings.GameSpeed);
+        // A saved speed that is not in AvailableSpeeds shows the first one.
+        _currentIndex = Math.Max(0, AvailableSpeeds.IndexOf(GM.instance.Settings.GameSpeed));
 	}
 	
 	// Update is called once per frame

@@ -21,7 +21,7 @@ public class GoalScoreSelector : MonoBehaviour
     {
         _availableGoalsToScore = new List<int>(){3, 5, 10};
 
-        // A stored target not in the list gives -1; Next then moves to 3.
+        // A stored target not in the list gives -1; Next then moves to 3 and Previous to 10.
         _currentIndex = _availableGoalsToScore.IndexOf(GM.instance.GoalsToScore);
     }
 
@@ -50,7 +50,7 @@ public class GoalScoreSelector : MonoBehaviour
 
     public void Previous()
     {
-        if (_currentIndex == 0)
+        if (_currentIndex <= 0)
         {
             _currentIndex = _availableGoalsToScore.Count - 1;
         }

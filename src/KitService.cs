@@ -66,10 +66,9 @@ public class KitService
 
 	public static bool HaveSimilarKits(string home, string away)
 	{
-		// Only the first group containing home is used, so RUS, which is in two groups, matches
-		// only the first group's codes.
+		// RUS is in two groups, so the group sought holds both codes.
 		List<string> list = (from g in KitService._kitGroups
-		where g.Contains(home.ToUpper())
+		where g.Contains(home.ToUpper()) && g.Contains(away.ToUpper())
 		select g).FirstOrDefault<List<string>>();
 		// A code in no group never clashes, and a single-member group only matches a mirror match.
 		return list != null && list.Contains(away.ToUpper());

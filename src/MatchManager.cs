@@ -145,10 +145,10 @@ public class MatchManager : MonoBehaviour {
 
     public void ResetBallPosition(Vector3 newPosition)
     {
-        // Clearing velocity stops leftover motion from the previous play. Angular velocity is left
-        // unchanged.
+        // Clearing velocity and spin stops leftover motion from the previous play.
         Rigidbody ballRigidBody = Ball.gameObject.GetComponent<Rigidbody>();
         ballRigidBody.velocity = Vector3.zero;
+        ballRigidBody.angularVelocity = Vector3.zero;
             
         Ball.position = newPosition;
         Ball.gameObject.GetComponent<Rigidbody>().useGravity = true;
@@ -212,9 +212,7 @@ public class MatchManager : MonoBehaviour {
     {
         GameOverPanelHandler.HideMenuAndExecuteAction(() =>
         {
-            // This fade does not ignore timescale, so its length changes with the game speed,
-            // unlike the quit and league-exit fades.
-            iTween.ValueTo(gameObject, iTween.Hash("from", 200f, "to", 0f, "time", FadeOutDuration,
+            iTween.ValueTo(gameObject, iTween.Hash("from", 200f, "to", 0f, "time", FadeOutDuration, "ignoretimescale", true,
                              "onupdate", (System.Action<object>)((val) =>
                              {
                                  SceneFadeOutHole.radiusPecent = (float) val;
@@ -356,19 +354,19 @@ public class MatchManager : MonoBehaviour {
         if (PhotonNetwork.connected)
         {
             // Assumes a two-player room: index 0 is the one other player. If the opponent has
-            // left, the list is empty and this line fails.
-            var opponentPlayer = PhotonNetwork.otherPlayers[0];
+            // left, the list is empty and his name is left blank.
+            var opponentName = PhotonNetwork.otherPlayers.Length > 0 ? PhotonNetwork.otherPlayers[0].name : "";
 
             // The master client plays red, so on the master its own name goes next to red's score.
             // On the other client the labels swap so each player sees the correct names.
             if (PhotonNetwork.isMasterClient)
             {
                 RedScoreText.text = string.Format("{0} {1}", PhotonNetwork.playerName, redScore.ToString());
-                BlueScoreText.text = string.Format("{0} {1}", blueScore.ToString(), opponentPlayer.name);
+                BlueScoreText.text = string.Format("{0} {1}", blueScore.ToString(), opponentName);
             }
             else
             {
-                RedScoreText.text = string.Format("{0} {1}", opponentPlayer.name, redScore.ToString());
+                RedScoreText.text = string.Format("{0} {1}", opponentName, redScore.ToString());
                 BlueScoreText.text = string.Format("{0} {1}", blueScore.ToString(), PhotonNetwork.playerName);
             }
         }
@@ -579,10 +577,11 @@ public class MatchManager : MonoBehaviour {
 
     IEnumerator WaitForBannerDismissClick(object methodParametersHash)
     {
-        // Devices that support touch wait for any touch; other devices wait for a left mouse
-        // button release. If neither is true, the wait ends at once.
+        // Devices that support touch wait for a new touch, once any finger still down is lifted;
+        // other devices wait for a left mouse button release. If neither is true, the wait ends at once.
         if (Input.touchSupported)
         {
+            while (Input.touchCount > 0) yield return 0;
             while (Input.touchCount == 0) yield return 0;
         }
         else if (Input.mousePresent)

@@ -124,19 +124,23 @@ public class MatchManagerMultiplayer : MonoBehaviour {
 		// sync.
 		if (ballPhotonView.isMine ==  true) {
 			ballRigidBody.velocity = Vector3.zero;
+			ballRigidBody.angularVelocity = Vector3.zero;
 			Ball.position = newPosition;
 		}
 	}
 
 	public void SwitchBallOwnership() {
+		// With the opponent gone there is no one to hand the ball to, so it stays in play here.
+		if (PhotonNetwork.otherPlayers.Length == 0) {
+			return;
+		}
 		Rigidbody ballRigidBody = Ball.gameObject.GetComponent<Rigidbody>();
 		// The shot state is sent before ownership moves so the receiver already holds it when
 		// BallSyncScript sees the change.
 		if (ballPhotonView.isMine ==  true) {
 			 // Take the ball information we just calculated and set it out via RPC
 			matchMakerPhotonView.RPC("SetBallVectorsBeforeFreeze", PhotonTargets.Others, ballRigidBody.position, ballRigidBody.velocity, ballRigidBody.rotation);
-			// Assumes exactly one other player is in the room; index 0 fails if the opponent has
-			// gone.
+			// Exactly one other player is in the room.
 			ballPhotonView.TransferOwnership(PhotonNetwork.otherPlayers[0].ID);
 		}
 		// Local object is temporarily frozen in preparation to receiving new location from peer
@@ -204,6 +208,7 @@ public class MatchManagerMultiplayer : MonoBehaviour {
 			"from", 200f,
 			"to", 0f,
 			"time", FadeOutDuration,
+			"ignoretimescale", true,
 			"onupdate",  (System.Action<object>)((val) =>
 		{
 			SceneFadeOutHole.radiusPecent = (float)val;

@@ -48,9 +48,9 @@ public class Matchmaker : PunBehaviour
 
     public override void OnConnectedToMaster()
     {
-        // Asks for a room with at most one player already inside; if none is found,
-        // OnPhotonRandomJoinFailed creates one.
-        PhotonNetwork.JoinRandomRoom(null, 1);
+        // Asks for a room made for two players, as OnPhotonRandomJoinFailed creates them; if none is
+        // found, OnPhotonRandomJoinFailed creates one.
+        PhotonNetwork.JoinRandomRoom(null, 2);
     }
 
     public override void OnJoinedLobby()
@@ -227,7 +227,7 @@ public class Matchmaker : PunBehaviour
 
                 // Rotate camera by 180 degrees on the y-axis
                 Quaternion adjustedRotationVector = Quaternion.Euler(camera.transform.eulerAngles.x,
-                    180 - camera.transform.eulerAngles.y,
+                    camera.transform.eulerAngles.y + 180,
                     camera.transform.eulerAngles.z);
 
                 camera.transform.position = adjustedPositionVector;

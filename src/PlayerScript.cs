@@ -24,7 +24,10 @@ public class PlayerScript : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        ResetCountersAndFlags();
+        if (other.tag == "Ball")
+        {
+            ResetCountersAndFlags();
+        }
     }
 
     void OnTriggerStay(Collider other)

@@ -30,8 +30,11 @@ public class PlayerScriptMultiplayer : Photon.MonoBehaviour
   }
   void OnTriggerEnter(Collider other)
   {
-    isBallTouched = false;
-    ResetCountersAndFlags();
+    if (other.tag == "Ball")
+    {
+      isBallTouched = false;
+      ResetCountersAndFlags();
+    }
   }
   void OnTriggerStay(Collider other)
   {

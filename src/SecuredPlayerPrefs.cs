@@ -17,7 +17,7 @@ public class SecuredPlayerPrefs
 
 	public static void DeleteKey(string key)
 	{
-		PlayerPrefs.DeleteKey(key);
+		PlayerPrefs.DeleteKey(Encrypt(key));
 	}
 
 	public static float GetFloat(string key)

@@ -170,7 +170,8 @@ public class MatchTests
     {
         var game = KickOff();
         Hold(game, "red_player2");
-        Run(game, "wait 14");
+        // Another player passing through does not restart the timer.
+        Run(game, "wait 10", "enter red_player2 blue_player1", "wait 4");
         Assert.Equal("RedActive", State(game));
         Run(game, "wait 1.2");
         Assert.Equal("BallInMotion", State(game));

@@ -109,6 +109,9 @@ public class MultiplayerTests : IDisposable
         Run("enter red_player1 Ball", 0.6f);
         Run("drag 540 900 540 1300", 1f);
         Assert.InRange(GameObject.Find("red_player1").transform.position.z - z, 0.5f, 5f);
+        // Another player passing through starts no second possession timer.
+        Run("enter red_player1 red_player2", 4f);
+        Assert.InRange(GameObject.Find("RedPlayerHighlightTimer").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.5f, 0.8f);
         Run("exit red_player1 Ball");
 
         // Out of bounds after a red touch: the ball's owner (this side) tells both sides; blue restarts.

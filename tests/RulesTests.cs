@@ -241,6 +241,8 @@ public class RulesTests
         Assert.True(SecuredPlayerPrefs.HasKey("name"));
         Assert.False(PlayerPrefs.HasKey("name"));
         Assert.NotEqual("Striker", SecuredPlayerPrefs.GetRowString("name"));
+        SecuredPlayerPrefs.DeleteKey("name");
+        Assert.False(SecuredPlayerPrefs.HasKey("name"));
     }
 
     [Fact]
@@ -249,7 +251,7 @@ public class RulesTests
         Assert.True(KitService.HaveSimilarKits("arg", "FRA"));
         Assert.False(KitService.HaveSimilarKits("ARG", "BEL"));
         Assert.True(KitService.HaveSimilarKits("ITA", "RUS"));
-        Assert.False(KitService.HaveSimilarKits("RUS", "ITA"));
+        Assert.True(KitService.HaveSimilarKits("RUS", "ITA"));
         Assert.False(KitService.HaveSimilarKits("XYZ", "XYZ"));
 
         var service = new CountryService();

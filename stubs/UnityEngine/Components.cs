@@ -43,6 +43,7 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity;
+        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
         public bool isKinematic;
