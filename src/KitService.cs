@@ -71,7 +71,7 @@ public class KitService
 		where g.Contains(home.ToUpper()) && g.Contains(away.ToUpper())
 		select g).FirstOrDefault<List<string>>();
 		// A code in no group never clashes, and a single-member group only matches a mirror match.
-		return list != null && list.Contains(away.ToUpper());
+		return list != null;
 	}
 
 	public static Texture HomeKit(Country home, Country away)
