@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The engine's part around the frame loop: registers the scenes, starts the game and
-/// turns a player's commands (HOST.md) into calls, input and frames.
+/// turns a player's commands into calls, input and frames.
 /// </summary>
 public class GameHost
 {

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The match scenes (JOBS.md 12-16), played from the menu through the host's commands.
+/// The match scenes, played from the menu through the host's commands.
 /// </summary>
 public class MatchTests
 {

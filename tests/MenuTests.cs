@@ -13,7 +13,7 @@ using Xunit;
 using UnityAnalytics = UnityEngine.Analytics.Analytics;
 
 /// <summary>
-/// The menu scene's jobs (JOBS.md 1-4, 9-11, 18), played through the host's commands.
+/// The menu scene's screens, played through the host's commands.
 /// </summary>
 public class MenuTests
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The online match (JOBS.md 17) against the network stand-in's opponent, played through the host.
+/// The online match against the network stand-in's opponent, played through the host.
 /// </summary>
 public class MultiplayerTests : IDisposable
 {

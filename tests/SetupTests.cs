@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The menu's game-setup screens (JOBS.md 5-8): kick-off, country and appearance selectors,
+/// The menu's game-setup screens: kick-off, country and appearance selectors,
 /// league, cup, split screen and multiplayer setup, played through the host's commands.
 /// </summary>
 public class SetupTests
