@@ -38,7 +38,7 @@ public class GameController : MonoBehaviour, ITouchResetable
         {
             for (int i = 0; i < Input.touchCount; i++)
             {
-                Vector3 touchDelta;
+                Vector3 touchPosition;
                 Touch touch = Input.GetTouch(i);
 
                 if (redPlayerTouch == null)
@@ -61,8 +61,8 @@ public class GameController : MonoBehaviour, ITouchResetable
                             touchStartPositionRed = touch.position;
                             if (MatchManager.instance.GameState != Globals.GameState.RedActive)
                             {
-                                var clampedPosition = Camera.main.ScreenToWorldPoint(new Vector3(touchStartPositionRed.x, touchStartPositionRed.y, Camera.main.transform.position.y));
-                                var newKeeperPosition = new Vector3(Mathf.Clamp(clampedPosition.x, -3f, 3f), redGoalkeeper.position.y, redGoalkeeper.position.z);
+                                var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchStartPositionRed.x, touchStartPositionRed.y, Camera.main.transform.position.y));
+                                var newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), redGoalkeeper.position.y, redGoalkeeper.position.z);
                                 redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
                             }
                         }
@@ -70,7 +70,7 @@ public class GameController : MonoBehaviour, ITouchResetable
                 }
                 else if (touch.phase == TouchPhase.Moved)
                 {
-                    touchDelta = touch.position;
+                    touchPosition = touch.position;
                     if (redPlayerTouch != null)
                     {
                         if (redPlayerTouch.Value.fingerId == touch.fingerId)
@@ -79,7 +79,7 @@ public class GameController : MonoBehaviour, ITouchResetable
                             {
                                 touchStartPositionRed = touch.position;
                             }
-                            Vector3 deltaForce = touchDelta - touchStartPositionRed;
+                            Vector3 deltaForce = touchPosition - touchStartPositionRed;
 
                             if (MatchManager.instance.ActivePlayer != null
                                 && MatchManager.instance.ActivePlayer.gameObject.tag == "red_team"
@@ -89,8 +89,8 @@ public class GameController : MonoBehaviour, ITouchResetable
                             }
                             else
                             {
-                                var clampedPosition = Camera.main.ScreenToWorldPoint(new Vector3(touchDelta.x, touchDelta.y, Camera.main.transform.position.y));
-                                var newKeeperPosition = new Vector3(Mathf.Clamp(clampedPosition.x, -3f, 3f), redGoalkeeper.position.y, redGoalkeeper.position.z);
+                                var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, Camera.main.transform.position.y));
+                                var newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), redGoalkeeper.position.y, redGoalkeeper.position.z);
                                 redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
                             }
                         }
@@ -130,8 +130,8 @@ public class GameController : MonoBehaviour, ITouchResetable
             touchStartPositionRed = Input.mousePosition;
             if (MatchManager.instance.GameState != Globals.GameState.RedActive)
             {
-                var clampedPosition = Camera.main.ScreenToWorldPoint(new Vector3(touchStartPositionRed.x, touchStartPositionRed.y, Camera.main.transform.position.y));
-                var newKeeperPosition = new Vector3(Mathf.Clamp(clampedPosition.x, -3f, 3f), redGoalkeeper.position.y, redGoalkeeper.position.z);
+                var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchStartPositionRed.x, touchStartPositionRed.y, Camera.main.transform.position.y));
+                var newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), redGoalkeeper.position.y, redGoalkeeper.position.z);
                 redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
             }
         }
@@ -174,8 +174,8 @@ public class GameController : MonoBehaviour, ITouchResetable
             }
             else
             {
-                var clampedPosition = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, Camera.main.transform.position.y));
-                var newKeeperPosition = new Vector3(Mathf.Clamp(clampedPosition.x, -3f, 3f), redGoalkeeper.position.y, redGoalkeeper.position.z);
+                var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, Camera.main.transform.position.y));
+                var newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), redGoalkeeper.position.y, redGoalkeeper.position.z);
                 redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
             }
         }

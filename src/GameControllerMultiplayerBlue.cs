@@ -39,7 +39,7 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
 
             for (int i = 0; i < Input.touchCount; i++)
             {
-                Vector3 touchDelta;
+                Vector3 touchPosition;
                 Touch touch = Input.GetTouch(i);
 
                 if (bluePlayerTouch == null)
@@ -62,8 +62,8 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
                             touchStartPositionBlue = touch.position;
                             if (MatchManagerMultiplayer.instance.GameState != Globals.GameState.BlueActive)
                             {
-                                var clampedPosition = Camera.main.ScreenToWorldPoint(new Vector3(touchStartPositionBlue.x, touchStartPositionBlue.y, Camera.main.transform.position.y));
-                                var newKeeperPosition = new Vector3(Mathf.Clamp(clampedPosition.x, -3f, 3f), blueGoalkeeper.position.y, blueGoalkeeper.position.z);
+                                var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchStartPositionBlue.x, touchStartPositionBlue.y, Camera.main.transform.position.y));
+                                var newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), blueGoalkeeper.position.y, blueGoalkeeper.position.z);
                                 blueGoalKeeperRigidbody.MovePosition(newKeeperPosition);
                             }
                         }
@@ -71,7 +71,7 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
                 }
                 else if (touch.phase == TouchPhase.Moved)
                 {
-                    touchDelta = touch.position;
+                    touchPosition = touch.position;
                     if (bluePlayerTouch != null)
                     {
                         if (bluePlayerTouch.Value.fingerId == touch.fingerId)
@@ -80,7 +80,7 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
                             {
                                 touchStartPositionBlue = touch.position;
                             }
-                            Vector3 deltaForce = touchDelta - touchStartPositionBlue;
+                            Vector3 deltaForce = touchPosition - touchStartPositionBlue;
 
                             if (MatchManagerMultiplayer.instance.ActivePlayer != null
                                 && MatchManagerMultiplayer.instance.ActivePlayer.gameObject.tag == "blue_team"
@@ -90,8 +90,8 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
                             }
                             else
                             {
-                                var clampedPosition = Camera.main.ScreenToWorldPoint(new Vector3(touchDelta.x, touchDelta.y, Camera.main.transform.position.y));
-                                var newKeeperPosition = new Vector3(Mathf.Clamp(clampedPosition.x, -3f, 3f), blueGoalkeeper.position.y, blueGoalkeeper.position.z);
+                                var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, Camera.main.transform.position.y));
+                                var newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), blueGoalkeeper.position.y, blueGoalkeeper.position.z);
                                 blueGoalKeeperRigidbody.MovePosition(newKeeperPosition);
                             }
                         }
@@ -133,8 +133,8 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
             touchStartPositionBlue = Input.mousePosition;
             if (MatchManagerMultiplayer.instance.GameState != Globals.GameState.BlueActive)
             {
-                var clampedPosition = Camera.main.ScreenToWorldPoint(new Vector3(touchStartPositionBlue.x, touchStartPositionBlue.y, Camera.main.transform.position.y));
-                var newKeeperPosition = new Vector3(Mathf.Clamp(clampedPosition.x, -3f, 3f), blueGoalkeeper.position.y, blueGoalkeeper.position.z);
+                var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchStartPositionBlue.x, touchStartPositionBlue.y, Camera.main.transform.position.y));
+                var newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), blueGoalkeeper.position.y, blueGoalkeeper.position.z);
                 blueGoalKeeperRigidbody.MovePosition(newKeeperPosition);
             }
         }
@@ -178,8 +178,8 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
             }
             else
             {
-                var clampedPosition = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, Camera.main.transform.position.y));
-                var newKeeperPosition = new Vector3(Mathf.Clamp(clampedPosition.x, -3f, 3f), blueGoalkeeper.position.y, blueGoalkeeper.position.z);
+                var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, Camera.main.transform.position.y));
+                var newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), blueGoalkeeper.position.y, blueGoalkeeper.position.z);
                 blueGoalKeeperRigidbody.MovePosition(newKeeperPosition);
             }
         }
@@ -189,13 +189,13 @@ public class GameControllerMultiplayerBlue : MonoBehaviour, ITouchResetable
     {
         if (blueGoalkeeper == null)
         {
-            var blueGoalKeeper = GameObject.FindGameObjectsWithTag("blue_team").
+            var goalkeeperObject = GameObject.FindGameObjectsWithTag("blue_team").
             FirstOrDefault(go => go.name.StartsWith("goalkeeper_blue"));
 
-            if (blueGoalKeeper != null)
+            if (goalkeeperObject != null)
             {
-                blueGoalkeeper = blueGoalKeeper.transform;
-                blueGoalKeeperRigidbody = blueGoalKeeper.GetComponent<Rigidbody>();
+                blueGoalkeeper = goalkeeperObject.transform;
+                blueGoalKeeperRigidbody = goalkeeperObject.GetComponent<Rigidbody>();
             }
         }
 

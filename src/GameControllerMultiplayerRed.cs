@@ -49,70 +49,70 @@ public class GameControllerMultiplayerRed : MonoBehaviour, ITouchResetable
 			this.CheckIfGoalkeepersAreSet();
 			for (int i = 0; i < Input.touchCount; i++)
 			{
-				Touch t = Input.GetTouch(i);
+				Touch touch = Input.GetTouch(i);
 				// The first finger seen while none is tracked becomes red's finger; every other
 				// finger is ignored until it lifts.
 				if (!this.redPlayerTouch.HasValue)
 				{
-					this.redPlayerTouch = new Touch?(t);
+					this.redPlayerTouch = touch;
 				}
 				if (this.redPlayerTouch.HasValue)
 				{
-					if (t.fingerId == this.redPlayerTouch.Value.fingerId)
+					if (touch.fingerId == this.redPlayerTouch.Value.fingerId)
 					{
-						if (t.phase == TouchPhase.Began)
+						if (touch.phase == TouchPhase.Began)
 						{
 							if (this.redPlayerTouch.HasValue)
 							{
-								if (this.redPlayerTouch.Value.fingerId == t.fingerId)
+								if (this.redPlayerTouch.Value.fingerId == touch.fingerId)
 								{
-									this.touchStartPositionRed = t.position;
+									this.touchStartPositionRed = touch.position;
 									// While red is taking a shot, a new touch only records the
 									// drag origin and leaves the goalkeeper where it is.
 									if (MatchManagerMultiplayer.instance.GameState != Globals.GameState.RedActive)
 									{
-										Vector3 v = Camera.main.ScreenToWorldPoint(new Vector3(this.touchStartPositionRed.x, this.touchStartPositionRed.y, Camera.main.transform.position.y));
+										Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(this.touchStartPositionRed.x, this.touchStartPositionRed.y, Camera.main.transform.position.y));
 										// Only x follows the finger, clamped to -3..3 world units,
 										// so the goalkeeper slides across the goal line and keeps
 										// its height and depth.
-										Vector3 position = new Vector3(Mathf.Clamp(v.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
-										this.redGoalKeeperRigidbody.MovePosition(position);
+										Vector3 newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
+										this.redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
 									}
 								}
 							}
 						}
-						else if (t.phase == TouchPhase.Moved)
+						else if (touch.phase == TouchPhase.Moved)
 						{
-							Vector3 position2 = t.position;
+							Vector3 touchPosition = touch.position;
 							if (this.redPlayerTouch.HasValue)
 							{
-								if (this.redPlayerTouch.Value.fingerId == t.fingerId)
+								if (this.redPlayerTouch.Value.fingerId == touch.fingerId)
 								{
 									// Zero marks "no origin yet", for example after a reset
 									// mid-drag; the current point becomes the origin so the force
 									// starts from nothing instead of jumping.
 									if (this.touchStartPositionRed == Vector3.zero)
 									{
-										this.touchStartPositionRed = t.position;
+										this.touchStartPositionRed = touch.position;
 									}
-									Vector3 a = position2 - this.touchStartPositionRed;
+									Vector3 deltaForce = touchPosition - this.touchStartPositionRed;
 									if (MatchManagerMultiplayer.instance.ActivePlayer != null && MatchManagerMultiplayer.instance.ActivePlayer.gameObject.tag == "red_team" && MatchManagerMultiplayer.instance.GameState == Globals.GameState.RedActive)
 									{
 										// Force eases toward the drag target by at most 12000
 										// units per second, e.g. about 200 per frame at 60 fps, so
 										// a sudden flick cannot apply full force in one frame.
-										MatchManagerMultiplayer.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManagerMultiplayer.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(a, this.fingerDragFactor), Time.deltaTime * 12000f);
+										MatchManagerMultiplayer.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManagerMultiplayer.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(deltaForce, this.fingerDragFactor), Time.deltaTime * 12000f);
 									}
 									else
 									{
-										Vector3 v2 = Camera.main.ScreenToWorldPoint(new Vector3(position2.x, position2.y, Camera.main.transform.position.y));
-										Vector3 position3 = new Vector3(Mathf.Clamp(v2.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
-										this.redGoalKeeperRigidbody.MovePosition(position3);
+										Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, Camera.main.transform.position.y));
+										Vector3 newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
+										this.redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
 									}
 								}
 							}
 						}
-						else if ((t.phase == TouchPhase.Canceled || t.phase == TouchPhase.Ended) && this.redPlayerTouch.HasValue && this.redPlayerTouch.Value.fingerId == t.fingerId)
+						else if ((touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended) && this.redPlayerTouch.HasValue && this.redPlayerTouch.Value.fingerId == touch.fingerId)
 						{
 							if (MatchManagerMultiplayer.instance.ActivePlayer != null && MatchManagerMultiplayer.instance.ActivePlayer.gameObject.tag == "red_team" && MatchManagerMultiplayer.instance.GameState == Globals.GameState.RedActive)
 							{
@@ -144,9 +144,9 @@ public class GameControllerMultiplayerRed : MonoBehaviour, ITouchResetable
 			this.touchStartPositionRed = Input.mousePosition;
 			if (MatchManagerMultiplayer.instance.GameState != Globals.GameState.RedActive)
 			{
-				Vector3 v = Camera.main.ScreenToWorldPoint(new Vector3(this.touchStartPositionRed.x, this.touchStartPositionRed.y, Camera.main.transform.position.y));
-				Vector3 position = new Vector3(Mathf.Clamp(v.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
-				this.redGoalKeeperRigidbody.MovePosition(position);
+				Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(this.touchStartPositionRed.x, this.touchStartPositionRed.y, Camera.main.transform.position.y));
+				Vector3 newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
+				this.redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
 			}
 		}
 		else if (Input.GetMouseButtonUp(0))
@@ -172,16 +172,16 @@ public class GameControllerMultiplayerRed : MonoBehaviour, ITouchResetable
 				this.touchStartPositionRed = Input.mousePosition;
 			}
 			Vector3 mousePosition = Input.mousePosition;
-			Vector3 a = mousePosition - this.touchStartPositionRed;
+			Vector3 deltaForce = mousePosition - this.touchStartPositionRed;
 			if (MatchManagerMultiplayer.instance.ActivePlayer != null && MatchManagerMultiplayer.instance.ActivePlayer.gameObject.tag == "red_team" && MatchManagerMultiplayer.instance.GameState == Globals.GameState.RedActive)
 			{
-				MatchManagerMultiplayer.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManagerMultiplayer.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(a, this.fingerDragFactor), Time.deltaTime * 12000f);
+				MatchManagerMultiplayer.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManagerMultiplayer.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(deltaForce, this.fingerDragFactor), Time.deltaTime * 12000f);
 			}
 			else
 			{
-				Vector3 v2 = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, Camera.main.transform.position.y));
-				Vector3 position2 = new Vector3(Mathf.Clamp(v2.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
-				this.redGoalKeeperRigidbody.MovePosition(position2);
+				Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, Camera.main.transform.position.y));
+				Vector3 newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
+				this.redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
 			}
 		}
 	}
@@ -192,13 +192,13 @@ public class GameControllerMultiplayerRed : MonoBehaviour, ITouchResetable
 		// none exists yet, the lookup repeats on the next press.
 		if (this.redGoalkeeper == null)
 		{
-			GameObject gameObject = (from go in GameObject.FindGameObjectsWithTag("red_team")
+			GameObject goalkeeperObject = (from go in GameObject.FindGameObjectsWithTag("red_team")
 			where go.name.StartsWith("goalkeeper_red")
 			select go).FirstOrDefault<GameObject>();
-			if (gameObject != null)
+			if (goalkeeperObject != null)
 			{
-				this.redGoalkeeper = gameObject.transform;
-				this.redGoalKeeperRigidbody = gameObject.GetComponent<Rigidbody>();
+				this.redGoalkeeper = goalkeeperObject.transform;
+				this.redGoalKeeperRigidbody = goalkeeperObject.GetComponent<Rigidbody>();
 			}
 		}
 	}

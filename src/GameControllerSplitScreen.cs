@@ -41,110 +41,110 @@ public class GameControllerSplitScreen : MonoBehaviour, ITouchResetable
 		{
 			for (int i = 0; i < Input.touchCount; i++)
 			{
-				Touch t = Input.GetTouch(i);
+				Touch touch = Input.GetTouch(i);
 				if (!this.redPlayerTouch.HasValue)
 				{
 					// Screen.height / 2 uses integer division, so on an odd height the middle row
 					// belongs to blue.
-					if (t.position.y < (float)(Screen.height / 2) && (!this.bluePlayerTouch.HasValue || this.bluePlayerTouch.Value.fingerId != t.fingerId))
+					if (touch.position.y < (float)(Screen.height / 2) && (!this.bluePlayerTouch.HasValue || this.bluePlayerTouch.Value.fingerId != touch.fingerId))
 					{
-						this.redPlayerTouch = new Touch?(t);
+						this.redPlayerTouch = touch;
 					}
 				}
 				if (!this.bluePlayerTouch.HasValue)
 				{
 					// The finger id check keeps one finger from being claimed by both sides in the
 					// same frame.
-					if (t.position.y >= (float)(Screen.height / 2) && (!this.redPlayerTouch.HasValue || this.redPlayerTouch.Value.fingerId != t.fingerId))
+					if (touch.position.y >= (float)(Screen.height / 2) && (!this.redPlayerTouch.HasValue || this.redPlayerTouch.Value.fingerId != touch.fingerId))
 					{
-						this.bluePlayerTouch = new Touch?(t);
+						this.bluePlayerTouch = touch;
 					}
 				}
-				if (this.redPlayerTouch.HasValue && t.fingerId == this.redPlayerTouch.Value.fingerId || (this.bluePlayerTouch.HasValue && t.fingerId == this.bluePlayerTouch.Value.fingerId))
+				if (this.redPlayerTouch.HasValue && touch.fingerId == this.redPlayerTouch.Value.fingerId || (this.bluePlayerTouch.HasValue && touch.fingerId == this.bluePlayerTouch.Value.fingerId))
 				{
-					if (t.phase == TouchPhase.Began)
+					if (touch.phase == TouchPhase.Began)
 					{
 						// Red is checked first; a finger can be tracked by only one side, so the
 						// else branch handles blue.
-						if (this.redPlayerTouch.HasValue && this.redPlayerTouch.Value.fingerId == t.fingerId)
+						if (this.redPlayerTouch.HasValue && this.redPlayerTouch.Value.fingerId == touch.fingerId)
 						{
-							this.touchStartPositionRed = t.position;
+							this.touchStartPositionRed = touch.position;
 							if (MatchManager.instance.GameState != Globals.GameState.RedActive)
 							{
-								Vector3 v = Camera.main.ScreenToWorldPoint(new Vector3(this.touchStartPositionRed.x, this.touchStartPositionRed.y, Camera.main.transform.position.y));
-								Vector3 position = new Vector3(Mathf.Clamp(v.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
-								this.redGoalKeeperRigidbody.MovePosition(position);
+								Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(this.touchStartPositionRed.x, this.touchStartPositionRed.y, Camera.main.transform.position.y));
+								Vector3 newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
+								this.redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
 							}
 						}
 						else if (this.bluePlayerTouch.HasValue)
 						{
-							if (this.bluePlayerTouch.Value.fingerId == t.fingerId)
+							if (this.bluePlayerTouch.Value.fingerId == touch.fingerId)
 							{
-								this.touchStartPositionBlue = t.position;
+								this.touchStartPositionBlue = touch.position;
 								// Outside blue's shooting turn, touching down snaps blue's
 								// goalkeeper under the finger at once.
 								if (MatchManager.instance.GameState != Globals.GameState.BlueActive)
 								{
-									Vector3 v2 = Camera.main.ScreenToWorldPoint(new Vector3(this.touchStartPositionBlue.x, this.touchStartPositionBlue.y, Camera.main.transform.position.y));
-									Vector3 position2 = new Vector3(Mathf.Clamp(v2.x, -3f, 3f), this.blueGoalkeeper.position.y, this.blueGoalkeeper.position.z);
-									this.blueGoalKeeperRigidbody.MovePosition(position2);
+									Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(this.touchStartPositionBlue.x, this.touchStartPositionBlue.y, Camera.main.transform.position.y));
+									Vector3 newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), this.blueGoalkeeper.position.y, this.blueGoalkeeper.position.z);
+									this.blueGoalKeeperRigidbody.MovePosition(newKeeperPosition);
 								}
 							}
 						}
 					}
-					else if (t.phase == TouchPhase.Moved)
+					else if (touch.phase == TouchPhase.Moved)
 					{
-						Vector3 position3 = t.position;
-						if (this.redPlayerTouch.HasValue && this.redPlayerTouch.Value.fingerId == t.fingerId)
+						Vector3 touchPosition = touch.position;
+						if (this.redPlayerTouch.HasValue && this.redPlayerTouch.Value.fingerId == touch.fingerId)
 						{
 							if (this.touchStartPositionRed == Vector3.zero)
 							{
-								this.touchStartPositionRed = t.position;
+								this.touchStartPositionRed = touch.position;
 							}
-							Vector3 a = position3 - this.touchStartPositionRed;
+							Vector3 deltaForce = touchPosition - this.touchStartPositionRed;
 							if (MatchManager.instance.ActivePlayer != null && MatchManager.instance.ActivePlayer.gameObject.tag == "red_team" && MatchManager.instance.GameState == Globals.GameState.RedActive)
 							{
 								// Same 12000 per second cap as red, so both players charge shots
 								// at equal rates.
-								MatchManager.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManager.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(a, this.fingerDragFactor), Time.deltaTime * 12000f);
+								MatchManager.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManager.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(deltaForce, this.fingerDragFactor), Time.deltaTime * 12000f);
 							}
 							else
 							{
-								Vector3 v3 = Camera.main.ScreenToWorldPoint(new Vector3(position3.x, position3.y, Camera.main.transform.position.y));
-								Vector3 position4 = new Vector3(Mathf.Clamp(v3.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
-								this.redGoalKeeperRigidbody.MovePosition(position4);
+								Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, Camera.main.transform.position.y));
+								Vector3 newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), this.redGoalkeeper.position.y, this.redGoalkeeper.position.z);
+								this.redGoalKeeperRigidbody.MovePosition(newKeeperPosition);
 							}
 						}
 						else if (this.bluePlayerTouch.HasValue)
 						{
-							if (this.bluePlayerTouch.Value.fingerId == t.fingerId)
+							if (this.bluePlayerTouch.Value.fingerId == touch.fingerId)
 							{
 								if (this.touchStartPositionBlue == Vector3.zero)
 								{
-									this.touchStartPositionBlue = t.position;
+									this.touchStartPositionBlue = touch.position;
 								}
-								Vector3 a2 = position3 - this.touchStartPositionBlue;
+								Vector3 deltaForce = touchPosition - this.touchStartPositionBlue;
 								// Blue's drag charges a shot only if the active player is tagged
 								// blue_team during BlueActive; otherwise it moves blue's
 								// goalkeeper.
 								if (MatchManager.instance.ActivePlayer != null && MatchManager.instance.ActivePlayer.gameObject.tag == "blue_team" && MatchManager.instance.GameState == Globals.GameState.BlueActive)
 								{
-									MatchManager.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManager.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(a2, this.fingerDragFactor), Time.deltaTime * 12000f);
+									MatchManager.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManager.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(deltaForce, this.fingerDragFactor), Time.deltaTime * 12000f);
 								}
 								else
 								{
-									Vector3 v4 = Camera.main.ScreenToWorldPoint(new Vector3(position3.x, position3.y, Camera.main.transform.position.y));
-									Vector3 position5 = new Vector3(Mathf.Clamp(v4.x, -3f, 3f), this.blueGoalkeeper.position.y, this.blueGoalkeeper.position.z);
-									this.blueGoalKeeperRigidbody.MovePosition(position5);
+									Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, Camera.main.transform.position.y));
+									Vector3 newKeeperPosition = new Vector3(Mathf.Clamp(worldPoint.x, -3f, 3f), this.blueGoalkeeper.position.y, this.blueGoalkeeper.position.z);
+									this.blueGoalKeeperRigidbody.MovePosition(newKeeperPosition);
 								}
 							}
 						}
 					}
-					else if (t.phase == TouchPhase.Canceled || t.phase == TouchPhase.Ended)
+					else if (touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended)
 					{
 						if (this.redPlayerTouch.HasValue)
 						{
-							if (this.redPlayerTouch.Value.fingerId == t.fingerId)
+							if (this.redPlayerTouch.Value.fingerId == touch.fingerId)
 							{
 								if (MatchManager.instance.ActivePlayer != null && MatchManager.instance.ActivePlayer.gameObject.tag == "red_team" && MatchManager.instance.GameState == Globals.GameState.RedActive)
 								{
@@ -160,7 +160,7 @@ public class GameControllerSplitScreen : MonoBehaviour, ITouchResetable
 						}
 						if (this.bluePlayerTouch.HasValue)
 						{
-							if (this.bluePlayerTouch.Value.fingerId == t.fingerId)
+							if (this.bluePlayerTouch.Value.fingerId == touch.fingerId)
 							{
 								if (MatchManager.instance.ActivePlayer != null && MatchManager.instance.ActivePlayer.gameObject.tag == "blue_team" && MatchManager.instance.GameState == Globals.GameState.BlueActive)
 								{
