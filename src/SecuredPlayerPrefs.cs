@@ -54,15 +54,15 @@ public class SecuredPlayerPrefs
 
     public static string GetString(string key)
     {
-        string keyOut = GetRowString(key);
+        string encryptedValue = GetRawString(key);
 
-        return Decrypt(keyOut);
+        return Decrypt(encryptedValue);
     }
 
-    public static string GetRowString(string key)
+    public static string GetRawString(string key)
     {
-        string currentKey = Encrypt(key);
-        string value       = PlayerPrefs.GetString(currentKey);
+        string encryptedKey = Encrypt(key);
+        string value       = PlayerPrefs.GetString(encryptedKey);
 
         return value;
     }
@@ -70,17 +70,17 @@ public class SecuredPlayerPrefs
 
     public static string GetString(string key, string defaultValue)
     {
-        string keyOut = GetRowString(key, defaultValue);
+        string encryptedValue = GetRawString(key, defaultValue);
 
-        return Decrypt(keyOut);
+        return Decrypt(encryptedValue);
     }
 
-    public static string GetRowString(string key, string defaultValue)
+    public static string GetRawString(string key, string defaultValue)
     {
-        string criptedKey   = Encrypt(key);
-        string defVal       = Encrypt(defaultValue);
+        string encryptedKey          = Encrypt(key);
+        string encryptedDefaultValue = Encrypt(defaultValue);
 
-		string value = PlayerPrefs.GetString(criptedKey, defVal);
+		string value = PlayerPrefs.GetString(encryptedKey, encryptedDefaultValue);
 
         return value;
     }
@@ -190,8 +190,8 @@ public class SecuredPlayerPrefs
         if (string.IsNullOrEmpty(cipherText))
             return cipherText;
 
-        byte[]  cipherTextBase64    = Convert.FromBase64String(cipherText); 
-        result                      = DecryptStringFromBytes(cipherTextBase64, key, IV);
+        byte[]  cipherBytes         = Convert.FromBase64String(cipherText); 
+        result                      = DecryptStringFromBytes(cipherBytes, key, IV);
        
         return  result;
     }

@@ -240,7 +240,7 @@ public class RulesTests
         Assert.Equal(7, SecuredPlayerPrefs.GetInt("missing", 7));
         Assert.True(SecuredPlayerPrefs.HasKey("name"));
         Assert.False(PlayerPrefs.HasKey("name"));
-        Assert.NotEqual("Striker", SecuredPlayerPrefs.GetRowString("name"));
+        Assert.NotEqual("Striker", SecuredPlayerPrefs.GetRawString("name"));
         SecuredPlayerPrefs.DeleteKey("name");
         Assert.False(SecuredPlayerPrefs.HasKey("name"));
     }
