@@ -226,12 +226,12 @@ public class Matchmaker : PunBehaviour
                     -camera.transform.position.z);
 
                 // Rotate camera by 180 degrees on the y-axis
-                Quaternion adjustedRotationVector = Quaternion.Euler(camera.transform.eulerAngles.x,
+                Quaternion adjustedRotation = Quaternion.Euler(camera.transform.eulerAngles.x,
                     camera.transform.eulerAngles.y + 180,
                     camera.transform.eulerAngles.z);
 
                 camera.transform.position = adjustedPositionVector;
-                camera.transform.rotation = adjustedRotationVector;
+                camera.transform.rotation = adjustedRotation;
             }
         }
 
@@ -250,27 +250,27 @@ public class Matchmaker : PunBehaviour
     public void SetCoinTossResult(int coinTossOutcome)
     {
         // Outcome 1 is red team, which is master client
-        Vector3 negdribblerBallStartPosition;
+        Vector3 ballStartPosition;
 
         if (coinTossOutcome == 1)
         {
             // Red player wins coin toss
             coin.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
 
-            negdribblerBallStartPosition = Globals.PlayerPositions.RedPlayerBallResetPosition;
+            ballStartPosition = Globals.PlayerPositions.RedPlayerBallResetPosition;
         }
         else
         {
             // Blue player wins coin toss
             coin.transform.localRotation = Quaternion.Euler(180f, 180f, 0f);
 
-            negdribblerBallStartPosition = Globals.PlayerPositions.BluePlayerBallResetPosition;
+            ballStartPosition = Globals.PlayerPositions.BluePlayerBallResetPosition;
         }
         
         SoundManager.instance.StopCoinTossSound();
         SoundManager.instance.PlayCoinDropSound();
         // The coin has time to drop before the ball is placed at the winner's side.
-        StartCoroutine(HideCoinAndStartMatch(negdribblerBallStartPosition));
+        StartCoroutine(HideCoinAndStartMatch(ballStartPosition));
     }
 
     [PunRPC]
@@ -299,10 +299,10 @@ public class Matchmaker : PunBehaviour
     [PunRPC]
     public void SetRemotePlayerJerseys(string countryCode)
     {
-        // The tags give fixed colours: red is always the master's team, so on the guest "local"
-        // holds the opponent's players even though they get the home kit.
-        List<GameObject> localTeamMembers = GameObject.FindGameObjectsWithTag("red_team").ToList();
-        List<GameObject> remoteTeamMember = GameObject.FindGameObjectsWithTag("blue_team").ToList();
+        // The tags give fixed colours: red is always the master's team, so on the guest the red
+        // players are the opponent's even though they get the home kit.
+        List<GameObject> redTeamMembers = GameObject.FindGameObjectsWithTag("red_team").ToList();
+        List<GameObject> blueTeamMembers = GameObject.FindGameObjectsWithTag("blue_team").ToList();
 
         // The master's own code is on the home side and the guest's on the away side, so the
         // received code goes into the slot the receiver has not filled.
@@ -327,7 +327,7 @@ public class Matchmaker : PunBehaviour
 
         if (homeJerseyTexture)
         {
-            foreach (var player in localTeamMembers)
+            foreach (var player in redTeamMembers)
             {
                 Renderer childRenderer = player.GetComponent<Renderer>();
                 childRenderer.material.SetTexture("_MainTex", homeJerseyTexture);
@@ -336,7 +336,7 @@ public class Matchmaker : PunBehaviour
 
         if (awayJerseyTexture)
         {
-            foreach (var player in remoteTeamMember)
+            foreach (var player in blueTeamMembers)
             {
                 Renderer childRenderer = player.GetComponent<Renderer>();
                 childRenderer.material.SetTexture("_MainTex", awayJerseyTexture);
