@@ -28,34 +28,34 @@ public class CountryService
 
 	public Country GetCountryAfterCountryWithId(int id)
 	{
-		Country item = this.GetCountryWithId(id);
+		Country country = this.GetCountryWithId(id);
 		// An unknown id gives index -1; that points to the first country here and, in the
 		// previous-country lookup, to the second.
-		int num = this._countries.IndexOf(item);
+		int index = this._countries.IndexOf(country);
 		// Wraps to the first country after the last.
-		if (num == this._countries.Count - 1)
+		if (index == this._countries.Count - 1)
 		{
-			num = 0;
+			index = 0;
 		}
 		else
 		{
-			num++;
+			index++;
 		}
-		return this._countries[num];
+		return this._countries[index];
 	}
 
 	public Country GetCountryBeforeCountryWithId(int id)
 	{
-		Country item = this.GetCountryWithId(id);
-		int num = this._countries.IndexOf(item);
-		if (num == 0)
+		Country country = this.GetCountryWithId(id);
+		int index = this._countries.IndexOf(country);
+		if (index == 0)
 		{
-			num = this._countries.Count - 1;
+			index = this._countries.Count - 1;
 		}
 		else
 		{
-			num--;
+			index--;
 		}
-		return this._countries[num];
+		return this._countries[index];
 	}
 }

@@ -16,11 +16,11 @@ public class MainMenuHandlers : MonoBehaviour
     public float MenuItemOffsetFactor = 3f;
     public GameObject Panel;
     public List<GameObject> Items;
-    bool _isInitialized = false;
+    bool _isShown = false;
     /// <summary>
     /// Counts per-item tween completions; the show or hide is finished when it reaches Items.Count.
     /// </summary>
-    int _mainMenuAnimationComplete = 0;
+    int _completedItemAnimations = 0;
     bool _shouldShow = false;
     Action _actionToBeExecutedAfterAnimationFinish;
 
@@ -47,7 +47,7 @@ public class MainMenuHandlers : MonoBehaviour
     /// </summary>
     public void HideMenuAndExecuteAction(Action action)
     {
-        if (!_isInitialized)
+        if (!_isShown)
             return;
         
         _actionToBeExecutedAfterAnimationFinish = action;
@@ -56,9 +56,9 @@ public class MainMenuHandlers : MonoBehaviour
 
     public void ButtonAlphaToValue(GameObject button, float alpha)
     {
-        var textToSet = button.GetComponent<MenuItemAlphaBase>();
-        if (textToSet)
-            textToSet.SetAlpha(alpha);
+        var menuItem = button.GetComponent<MenuItemAlphaBase>();
+        if (menuItem)
+            menuItem.SetAlpha(alpha);
     }
 
     /// <summary>
@@ -71,10 +71,10 @@ public class MainMenuHandlers : MonoBehaviour
         {
             ButtonAlphaToValue(item, shouldShow ? 0 : 1);
         }
-        _mainMenuAnimationComplete = 0;
+        _completedItemAnimations = 0;
         // Cleared here and set again only when a show completes, which blocks hides while this
         // runs.
-        _isInitialized = false;
+        _isShown = false;
         _shouldShow = shouldShow;
 
         for(int i = 0; i < Items.Count; i++)
@@ -99,13 +99,13 @@ public class MainMenuHandlers : MonoBehaviour
 
     public void MainMenuItemAnimationCompleted()
     {
-        _mainMenuAnimationComplete++;
+        _completedItemAnimations++;
         // With an empty Items list the count never reaches zero here, so nothing completes and the
         // action never runs.
-        if(_mainMenuAnimationComplete == Items.Count)
+        if(_completedItemAnimations == Items.Count)
         {
             if(_shouldShow)
-                _isInitialized = true;
+                _isShown = true;
 
             else{
                 // After a hide each item ends MenuItemOffsetFactor below its start, so it is

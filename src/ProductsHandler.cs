@@ -66,8 +66,8 @@ public class ProductsHandler : MainMenuHandlers {
 
   private void CreateListOfProducts() {
     var products = Purchaser.Service.GetProductsWithCategory(GetCategory());
-    var aRT = _items[0].GetComponent<RectTransform>();
-    var totalHeight = (products.Count - 1) * 5 + products.Count * aRT.rect.height;
+    var firstItemRT = _items[0].GetComponent<RectTransform>();
+    var totalHeight = (products.Count - 1) * 5 + products.Count * firstItemRT.rect.height;
 
     for (var i = 0; i < products.Count; i++) {
       var product = products[i];
