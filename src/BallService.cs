@@ -195,8 +195,8 @@ public class BallService
 	{
 		// Random is excluded by name so a real ball is always returned; Classic and other balls
 		// without a store id are always unlocked, so the list is not empty.
-		List<BallOption> list = this._balls.FindAll((BallOption p) => p.IsUnlocked() && p.Name != "Random");
+		List<BallOption> unlocked = this._balls.FindAll((BallOption b) => b.IsUnlocked() && b.Name != "Random");
 		// Range with ints excludes the upper bound, so the index stays within the list.
-		return list[UnityEngine.Random.Range(0, list.Count)];
+		return unlocked[UnityEngine.Random.Range(0, unlocked.Count)];
 	}
 }

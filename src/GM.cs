@@ -227,8 +227,8 @@ public class GM : MonoBehaviour
         // No message is queued when nothing was earned.
         if (totalCoins > 0)
         {
-			string message1 = string.Format(LanguageManager.Instance.GetTextValue(earnedCoinsMessageKey), totalCoins);
-			Messages.Enqueue(new Message { Text = message1, Icon = "messageCoin" });
+			string message = string.Format(LanguageManager.Instance.GetTextValue(earnedCoinsMessageKey), totalCoins);
+			Messages.Enqueue(new Message { Text = message, Icon = "messageCoin" });
         }
 
         Settings.AllTimeGoalsScored += goalsScored;

@@ -28,14 +28,14 @@ public class MatchSimulator {
         // 2 give a total of 9 + 4 = 13.
         int totalChance = (homeChance * homeChance + awayChance * awayChance);
         // The roll covers ten blocks of totalChance, so for that example it is a value in 0..129.
-        int numberOfIterations = totalChance * 10;
+        int rollRange = totalChance * 10;
         while (homeGoals < numberOfGoals && awayGoals < numberOfGoals) {
-            int randomValue = rnd.Next(0, numberOfIterations);
+            int randomValue = rnd.Next(0, rollRange);
             int remainder = randomValue % totalChance;
-            int division = randomValue / totalChance;
+            int block = randomValue / totalChance;
             // Even blocks test the home slice first and odd blocks test the away slice first.
             // Either way, home scores with probability h²/total, which is 9/13 in the example.
-            if (division % 2 == 0) {
+            if (block % 2 == 0) {
                 if (remainder < homeChance * homeChance) {
                     homeGoals++;
                 }
