@@ -328,18 +328,18 @@ public class MatchManager : MonoBehaviour {
         {
             if (redScore == GM.instance.GoalsToScore)
             {
-                string victoryKey = LanguageManager.Instance.GetTextValue("GameOver.RedTeamWins");
+                string victoryFormat = LanguageManager.Instance.GetTextValue("GameOver.RedTeamWins");
                 string teamName = LanguageManager.Instance.GetTextValue("Country." + _home.countryCode);
-                string winnerText = string.Format(victoryKey, teamName).ToUpper();
+                string winnerText = string.Format(victoryFormat, teamName).ToUpper();
 
                 GameOverText.text = winnerText;
                 return true;
             }
             else if (blueScore == GM.instance.GoalsToScore)
             {
-                string victoryKey = LanguageManager.Instance.GetTextValue("GameOver.BlueTeamWins");
+                string victoryFormat = LanguageManager.Instance.GetTextValue("GameOver.BlueTeamWins");
                 string teamName = LanguageManager.Instance.GetTextValue("Country." + _away.countryCode);
-                string winnerText = string.Format(victoryKey, teamName).ToUpper();
+                string winnerText = string.Format(victoryFormat, teamName).ToUpper();
 
                 GameOverText.text = winnerText;
                 return true;
@@ -807,10 +807,9 @@ public class MatchManager : MonoBehaviour {
             return;
         }
 
-        // The name reads the wrong way: this is true when blue outscored red, which is when the
-        // user lost and left the cup. The branch below that simulates the rest of the cup depends
-        // on this meaning.
-        bool wonCup = redScore < blueScore;
+        // True when blue outscored red, which is when the user lost and left the cup. The branch
+        // below that simulates the rest of the cup depends on this meaning.
+        bool userEliminated = redScore < blueScore;
 
         // Red is always credited to the user's side. If the user is the home team, HomeScore is
         // red's goals; otherwise the away column gets red's goals and the home column gets blue's.
@@ -852,7 +851,7 @@ public class MatchManager : MonoBehaviour {
         }
 
         // If user was eliminated, simulate the rest of the cup
-        if (wonCup)
+        if (userEliminated)
         {
             // After elimination, every later round is simulated in order, and each round seeds the
             // one after it before that round is played, so the cup always reaches a finished
