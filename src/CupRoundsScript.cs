@@ -45,7 +45,7 @@ public class CupRoundsScript : MainMenuHandlers {
         _bracketsForRounds = new List<GameObject>();
         _itemsPerRound = new Dictionary<int, List<GameObject>>();
 
-        var content = ScrollView.GetComponent<ScrollRect>();
+        var scrollRect = ScrollView.GetComponent<ScrollRect>();
 
         var cup = SaveManager.GetSavedCup();
 
@@ -63,7 +63,7 @@ public class CupRoundsScript : MainMenuHandlers {
 
             var cupStage = Instantiate(StagePrefab);
             cupStage.GetComponent<CupStage>().SetCupStage(round.Fixtures.Count * 2);
-            cupStage.transform.SetParent(content.content, false);
+            cupStage.transform.SetParent(scrollRect.content, false);
 
             var cupStageTransform = cupStage.GetComponent<RectTransform>();
 
@@ -86,14 +86,14 @@ public class CupRoundsScript : MainMenuHandlers {
                 var match = Instantiate(MatchPrefab);
                 match.GetComponent<CupMatch>().SetFixture(fixture, fixture.MatchFinished);
 
-                match.transform.SetParent(content.content, false);
+                match.transform.SetParent(scrollRect.content, false);
 
                 var matchTransform = match.GetComponent<RectTransform>();
 
                 if (k == 0) {
                     // Here k is 0, so the X offset is always 0 and the first round stays at the
                     // prefab position.
-                    float spawnOffsetXMatch = k * (200 + matchTransform.rect.width) * matchTransform.lossyScale.x;
+                    float spawnOffsetXMatch = k * (BracketWidth + matchTransform.rect.width) * matchTransform.lossyScale.x;
                     float spawnOffsetYMatch = -i * (DistanceBetweenMatches + matchTransform.rect.height) * matchTransform.lossyScale.y - spawnOffSetY;
                     // totalHeight is overwritten here but only read before this loop, so the new
                     // value does not move any match.
@@ -107,16 +107,16 @@ public class CupRoundsScript : MainMenuHandlers {
                     int firstFixture = i * 2;
                     int secondFixture = i * 2 + 1;
 
-                    var one = _itemsPerRound[prevIndex][firstFixture];
-                    var two = _itemsPerRound[prevIndex][secondFixture];
+                    var firstSource = _itemsPerRound[prevIndex][firstFixture];
+                    var secondSource = _itemsPerRound[prevIndex][secondFixture];
 
-                    var oneTransform = one.GetComponent<RectTransform>();
-                    var twoTransform = two.GetComponent<RectTransform>();
+                    var firstSourceTransform = firstSource.GetComponent<RectTransform>();
+                    var secondSourceTransform = secondSource.GetComponent<RectTransform>();
 
-                    float spawnOffsetXMatch = k * (200 + matchTransform.rect.width) * matchTransform.lossyScale.x;
+                    float spawnOffsetXMatch = k * (BracketWidth + matchTransform.rect.width) * matchTransform.lossyScale.x;
                     // Placed halfway between its two source matches, so the bracket narrows round
                     // by round.
-                    var spawnOffSetYMatch = (oneTransform.position.y + twoTransform.position.y) / 2;
+                    var spawnOffSetYMatch = (firstSourceTransform.position.y + secondSourceTransform.position.y) / 2;
                     
                     matchTransform.position = new Vector3(matchTransform.position.x + spawnOffsetXMatch, spawnOffSetYMatch, matchTransform.position.z);
                 }
@@ -128,14 +128,14 @@ public class CupRoundsScript : MainMenuHandlers {
                 // After every second match, except in the last round, a bracket joins it to the
                 // match above.
                 if (i % 2 == 1 && k < cup.Rounds.Count - 1) {
-                    var bottomTransform = _itemsPerRound[k][i - 1].GetComponent<RectTransform>();
-                    var topTransform = _itemsPerRound[k][i].GetComponent<RectTransform>();
+                    var firstOfPairTransform = _itemsPerRound[k][i - 1].GetComponent<RectTransform>();
+                    var secondOfPairTransform = _itemsPerRound[k][i].GetComponent<RectTransform>();
 
                     // The bracket's Y is taken from the lower edge of the earlier match of the
                     // pair.
-                    var spawnPosY = bottomTransform.position.y - bottomTransform.sizeDelta.y / 2 * bottomTransform.transform.lossyScale.y;
+                    var spawnPosY = firstOfPairTransform.position.y - firstOfPairTransform.sizeDelta.y / 2 * firstOfPairTransform.transform.lossyScale.y;
                     var bracket = Instantiate(BracketPrefab);
-                    bracket.transform.SetParent(content.content, false);
+                    bracket.transform.SetParent(scrollRect.content, false);
 
                     var bracketTransform = bracket.GetComponent<RectTransform>();
                     var spawnPosX = matchTransform.position.x + matchTransform.rect.width * matchTransform.lossyScale.x;
@@ -144,7 +144,7 @@ public class CupRoundsScript : MainMenuHandlers {
 
                     // Dividing by the scale turns the world distance between the two matches back
                     // into local size units.
-                    var newSize = Mathf.Abs((topTransform.position.y - bottomTransform.position.y) / matchTransform.lossyScale.y);
+                    var newSize = Mathf.Abs((secondOfPairTransform.position.y - firstOfPairTransform.position.y) / matchTransform.lossyScale.y);
                     bracketTransform.sizeDelta = new Vector2(bracketTransform.sizeDelta.x, newSize);
 
                     _bracketsForRounds.Add(bracket);
@@ -152,10 +152,10 @@ public class CupRoundsScript : MainMenuHandlers {
             }
 
             // Scroll is reset to the top-left corner, so the first round is in view.
-            content.verticalNormalizedPosition = 1;
-            content.horizontalNormalizedPosition = 0;
+            scrollRect.verticalNormalizedPosition = 1;
+            scrollRect.horizontalNormalizedPosition = 0;
 
-            content.content.sizeDelta = new Vector2(totalWidth, content.content.sizeDelta.y);
+            scrollRect.content.sizeDelta = new Vector2(totalWidth, scrollRect.content.sizeDelta.y);
         }
 
     }
