@@ -17,8 +17,7 @@ public class Country
 	{
 		// Matching ignores case; unknown or unlisted values fall back to Beginner, and a null
 		// difficulty throws here.
-		string text = this.difficulty.ToLower();
-		switch (text)
+		switch (this.difficulty.ToLower())
 		{
 		case "beginner":
 			return Globals.AIDifficulty.Beginner;

@@ -67,11 +67,11 @@ public class KitService
 	public static bool HaveSimilarKits(string home, string away)
 	{
 		// RUS is in two groups, so the group sought holds both codes.
-		List<string> list = (from g in KitService._kitGroups
+		List<string> sharedKitGroup = (from g in KitService._kitGroups
 		where g.Contains(home.ToUpper()) && g.Contains(away.ToUpper())
 		select g).FirstOrDefault<List<string>>();
 		// A code in no group never clashes, and a single-member group only matches a mirror match.
-		return list != null;
+		return sharedKitGroup != null;
 	}
 
 	public static Texture HomeKit(Country home, Country away)
@@ -93,11 +93,11 @@ public class KitService
 	{
 		// On a clash the away side wears its alternative kit, which needs a Jerseys/code_alt
 		// resource.
-		string text = string.Empty;
+		string kitSuffix = string.Empty;
 		if (KitService.HaveSimilarKits(home, away))
 		{
-			text = "_alt";
+			kitSuffix = "_alt";
 		}
-		return Resources.Load<Texture>(string.Format("Jerseys/{0}{1}", away, text));
+		return Resources.Load<Texture>(string.Format("Jerseys/{0}{1}", away, kitSuffix));
 	}
 }

@@ -42,11 +42,11 @@ public class LanguageSelector : MonoBehaviour {
             // native name.
             foreach (SmartCultureInfo lang in _availableLanguages)
             {
-                bool isCurrentLanguageCode = (LanguageManager.Instance.CurrentlyLoadedCulture == lang);
+                bool isCurrentLanguage = (LanguageManager.Instance.CurrentlyLoadedCulture == lang);
 
-                Debug.Log(string.Format("Language: {0}, Is Current: {1}", lang.nativeName, isCurrentLanguageCode ? "YES" : "NO"));
+                Debug.Log(string.Format("Language: {0}, Is Current: {1}", lang.nativeName, isCurrentLanguage ? "YES" : "NO"));
 
-                if (isCurrentLanguageCode)
+                if (isCurrentLanguage)
                 {
                     Text text = Label.GetComponent<Text>();
                     text.text = lang.nativeName.ToUpper();
