@@ -82,8 +82,8 @@ public class CupCreateScript : MainMenuHandlers {
         var selectedNumberOfTeams = _numberOfTeams[_currentIndex];
         var cupCountryId = _country.id;
         var countries = GM.instance.Countries.AllCountries();
-        var availableCountries = countries.Select(t => t.id).ToList();
-        var cup = CupGenerator.GenerateCupForTeams(availableCountries, selectedNumberOfTeams, cupCountryId);
+        var availableTeamIds = countries.Select(t => t.id).ToList();
+        var cup = CupGenerator.GenerateCupForTeams(availableTeamIds, selectedNumberOfTeams, cupCountryId);
         SaveManager.SaveCup(cup);
         Debug.Log(string.Format("Cup created with {0} rounds", cup.Rounds.Count));
     }

@@ -38,8 +38,7 @@ public class DifficultySelector : MonoBehaviour
     {
         // The label is rebuilt from GM every frame, so it also follows changes made elsewhere.
         Text text = Label.GetComponent<Text>();
-        AIDifficulty diff = GM.instance.AIDifficulty;
-        text.text = LanguageManager.Instance.GetTextValue(string.Format("Difficulty.{0}", diff.ToString()));
+        text.text = LanguageManager.Instance.GetTextValue(string.Format("Difficulty.{0}", GM.instance.AIDifficulty.ToString()));
     }
 
     public void Next()
@@ -72,7 +71,6 @@ public class DifficultySelector : MonoBehaviour
 
     private void SwitchToDifficulty()
     {
-        AIDifficulty diff = _availableDifficulties[_currentIndex];
-        GM.instance.AIDifficulty = diff;
+        GM.instance.AIDifficulty = _availableDifficulties[_currentIndex];
     }
 }

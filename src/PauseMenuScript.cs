@@ -173,7 +173,7 @@ public class PauseMenuScript : MonoBehaviour {
     }
 
     var currentRound = cup.Rounds.Where(r => !r.IsFinished).FirstOrDefault();
-    var lastRound = currentRound;
+    var quitRound = currentRound;
 
     if (currentRound == null) {
       return;
@@ -241,7 +241,7 @@ public class PauseMenuScript : MonoBehaviour {
         i = j;
       }
     }
-    else if (cup.Rounds.IndexOf(lastRound) == cup.Rounds.Count - 1) {
+    else if (cup.Rounds.IndexOf(quitRound) == cup.Rounds.Count - 1) {
       GM.instance.RegisterCupWin();
     }
 

@@ -236,8 +236,7 @@ public class PlayerScriptMultiplayer : Photon.MonoBehaviour
     while (timer < 15 * Time.timeScale)
     {
       timer += Time.deltaTime;
-      var posessionFillAmmountPart = 1f - (timer / (15 * Time.timeScale));
-      highlightImage.fillAmount = posessionFillAmmountPart;
+      highlightImage.fillAmount = 1f - (timer / (15 * Time.timeScale));
       yield return 0;
     }
     timer = 0;
