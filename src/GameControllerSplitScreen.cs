@@ -104,8 +104,8 @@ public class GameControllerSplitScreen : MonoBehaviour, ITouchResetable
 							Vector3 deltaForce = touchPosition - this.touchStartPositionRed;
 							if (MatchManager.instance.ActivePlayer != null && MatchManager.instance.ActivePlayer.gameObject.tag == "red_team" && MatchManager.instance.GameState == Globals.GameState.RedActive)
 							{
-								// Same 12000 per second cap as red, so both players charge shots
-								// at equal rates.
+								// Both sides share the 12000 per second cap, so both players
+								// charge shots at equal rates.
 								MatchManager.instance.ActivePlayer.force = Vector3.MoveTowards(MatchManager.instance.ActivePlayer.force, GeneralHelper.CalculateActivePlayerForce(deltaForce, this.fingerDragFactor), Time.deltaTime * 12000f);
 							}
 							else
